@@ -15,36 +15,6 @@ using System.Runtime.InteropServices;
 
 public sealed partial class MapForm : Form
 {
-    #region Global canva param
-
-
-    [DllImport("kernel32.dll")]
-    private static extern int GetPrivateProfileString(
-      string section,
-      string key,
-      string val,
-      StringBuilder retVal,
-      int size,
-      string filePath);
-
-    [DllImport("kernel32.dll")]
-    private static extern bool WritePrivateProfileString(
-      string section,
-      string key,
-      string val,
-      string filePath);
-
-    [DllImport("user32.dll")]
-    public static extern int SendMessage
-      (IntPtr hWnd,      // 畫面控制代碼
-       int Msg,          // 要傳送的訊息
-       int wParam,       // 第 1 個訊息參數
-       int lParam        // 第 2 個訊息參數
-      );
-    [DllImport("user32.dll", CharSet = CharSet.Auto)]
-    public static extern bool ReleaseCapture();
-
-    #endregion
 
     #region Private Methods
 
@@ -298,12 +268,12 @@ public sealed partial class MapForm : Form
         MapViewer.CachedPaint = true;
         MapViewer.IncrementalPaint = false;
 
-        // Layers are created before the view settings and base layer, and UpdateMapView(true) runs
+        // Layers are created before the view settings and base layer, and ApplyVisibilityState(true) runs
         // only after all three, so the first draw sees the complete layer set.
         InitializeLayers();
         LoadViewSettings();
         CreateBaseLayer();
-        UpdateMapView(true);
+        ApplyVisibilityState(true);
 
         // The timer is wired and started last, so the first refresh tick cannot arrive before the
         // layers and the map view exist.
@@ -508,7 +478,7 @@ public sealed partial class MapForm : Form
             ActionLabel.Text = CallerCheck.az(968692624);
             CaptionLabel.Text = CallerCheck.az(968692634);
             DescriptionLabel.Text = CallerCheck.az(968692723);
-            LoadActionOptions();
+            ReloadEntryPoints(SourceUrl);
         }
         else if (view == editView)
         {
@@ -544,7 +514,7 @@ public sealed partial class MapForm : Form
             DescriptionLabel.Text = CallerCheck.az(968692276);
             ExportNameBox.Text = string.Empty;
             ExportNoteBox.Text = string.Empty;
-            ListFiles(ExportPathBox.Text, CallerCheck.az(968692513));
+            RefreshFilterGrid(ExportPathBox.Text, CallerCheck.az(968692513));
         }
         else if (view == languageView)
         {
@@ -567,7 +537,7 @@ public sealed partial class MapForm : Form
             {
                 LanguageTextBox.Text = CallerCheck.az(968692947);
             }
-            LoadLanguageOptions(CallerCheck.az(968691390));
+            ShowCategory(CallerCheck.az(968691390));
         }
         else if (view == newEntryView)
         {
@@ -595,7 +565,7 @@ public sealed partial class MapForm : Form
             ExportNameBox.Text = string.Empty;
             ExportNoteBox.Text = string.Empty;
             ModeTextBox.Text = CallerCheck.az(968691970);
-            ListFiles(ExportPathBox.Text, CallerCheck.az(968692513));
+            RefreshFilterGrid(ExportPathBox.Text, CallerCheck.az(968692513));
         }
     }
 

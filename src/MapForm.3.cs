@@ -403,7 +403,7 @@ public sealed partial class MapForm : Form
                 else
                 {
                     // Any other button or key is treated as typed text for the search.
-                    HandleTextInput(button, key);
+                    CycleStatusText(button, key);
                 }
             }
             else if (view == CallerCheck.az(968692286))
@@ -438,14 +438,14 @@ public sealed partial class MapForm : Form
                     if (SelectedRow > 0)
                     {
                         // The route is deleted by the name in column 0 of the current row.
-                        DeleteEntry(SettingsGrid.Rows[row].Cells[0].Value.ToString());
+                        DeleteEntries(SettingsGrid.Rows[row].Cells[0].Value.ToString());
                     }
                 }
                 else if (IsPressed(button, key, 968693135, 968695224))
                 {
                     // The new route is assumed to be the last row. SelectedRow must be at least 1
                     // after CreateEntry, otherwise index -1 is used.
-                    CreateEntry();
+                    AddNumberedEntry();
                     SettingsGrid.CurrentCell = SettingsGrid.Rows[SelectedRow - 1].Cells[0];
                     SourceUrl = SettingsGrid.Rows[SettingsGrid.CurrentRow.Index].Cells[0].Value.ToString();
                     SetActiveView(CallerCheck.az(968692613));
@@ -520,7 +520,7 @@ public sealed partial class MapForm : Form
                 }
                 if (IsPressed(button, key, 968692781, 968695174))
                 {
-                    SaveEntry(SourceUrl);
+                    SaveSplitTimes(SourceUrl);
                     SourceUrl = string.Empty;
                     SetActiveView(CallerCheck.az(968692286));
                 }
@@ -529,7 +529,7 @@ public sealed partial class MapForm : Form
                     if (ColumnCount > 0)
                     {
                         // A history item is opened using columns 7 and 0 of the current row.
-                        OpenHistoryItem(HistoryGrid.Rows[row].Cells[7].Value.ToString(), HistoryGrid.Rows[row].Cells[0].Value.ToString());
+                        RemoveEntry(HistoryGrid.Rows[row].Cells[7].Value.ToString(), HistoryGrid.Rows[row].Cells[0].Value.ToString());
                     }
                 }
                 else if (IsPressed(button, key, 968693135, 968695224))
@@ -683,7 +683,7 @@ public sealed partial class MapForm : Form
                     {
                         if (RowCount > 0)
                         {
-                            AppendPoint(SourceUrl, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
+                            InsertEntry(SourceUrl, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
                             ExportNameBox.Text = string.Empty;
                             ExportNoteBox.Text = string.Empty;
                             RefreshFilterGrid(ExportPathBox.Text, filterMode);
@@ -695,7 +695,7 @@ public sealed partial class MapForm : Form
                         // even when there was no row to insert.
                         if (RowCount > 0)
                         {
-                            InsertPoint(SourceUrl, RouteText, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
+                            AdjustEntry(SourceUrl, RouteText, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
                             ExportNameBox.Text = string.Empty;
                             ExportNoteBox.Text = string.Empty;
                             RefreshFilterGrid(ExportPathBox.Text, filterMode);
@@ -722,7 +722,7 @@ public sealed partial class MapForm : Form
                 }
                 else
                 {
-                    HandleTextInput(button, key);
+                    CycleStatusText(button, key);
                 }
             }
             else if (view == CallerCheck.az(968692520))
@@ -844,9 +844,9 @@ public sealed partial class MapForm : Form
                         // The value always comes from column 2 of WaypointGrid, even when
                         // RouteGrid is the visible grid.
                         double value = double.Parse(WaypointGrid.Rows[row].Cells[2].FormattedValue.ToString());
-                        u.of(CallerCheck.az(968693535) + FormatCompactValue(value));
+                        MulticastForm.SendDatagram(CallerCheck.az(968693535) + FormatCompactValue(value));
                         string code = ShortHexCode(value.ToString());
-                        u.of(CallerCheck.az(968693548) + code);
+                        MulticastForm.SendDatagram(CallerCheck.az(968693548) + code);
                     }
                 }
                 else if (IsPressed(button, key, 968692893, 968694826))
@@ -854,9 +854,9 @@ public sealed partial class MapForm : Form
                     if (ScaleLabel.Text != string.Empty)
                     {
                         double value = double.Parse(WaypointGrid.Rows[row].Cells[2].FormattedValue.ToString());
-                        u.of(CallerCheck.az(968693564) + FormatCompactValue(value));
+                        MulticastForm.SendDatagram(CallerCheck.az(968693564) + FormatCompactValue(value));
                         string code = ShortHexCode(value.ToString());
-                        u.of(CallerCheck.az(968698061) + code);
+                        MulticastForm.SendDatagram(CallerCheck.az(968698061) + code);
                     }
                 }
                 else if (IsPressed(button, key, 968692917, 968694840))
@@ -864,11 +864,11 @@ public sealed partial class MapForm : Form
                     if (NoteLabel.Text != string.Empty)
                     {
                         double value = double.Parse(WaypointGrid.Rows[row].Cells[2].FormattedValue.ToString());
-                        u.of(CallerCheck.az(968698077) + FormatPaddedValue(value));
+                        MulticastForm.SendDatagram(CallerCheck.az(968698077) + FormatPaddedValue(value));
                         string longCode = LongHexCode(value.ToString());
-                        u.of(CallerCheck.az(968698086) + longCode);
+                        MulticastForm.SendDatagram(CallerCheck.az(968698086) + longCode);
                         string mediumCode = MediumHexCode(value.ToString());
-                        u.of(CallerCheck.az(968698090) + mediumCode);
+                        MulticastForm.SendDatagram(CallerCheck.az(968698090) + mediumCode);
                     }
                 }
             }
@@ -898,7 +898,7 @@ public sealed partial class MapForm : Form
         MaxZoom = HomeLatitude;
         RotationAngle = HomeLongitude;
         ReportText = string.Empty;
-        ShowTarget(ReportText, TitleSuffix, MaxZoom, RotationAngle, ZoomLevel, MinZoom, ScaleFactor);
+        ComputeAndShowPace(ReportText, TitleSuffix, MaxZoom, RotationAngle, ZoomLevel, MinZoom, ScaleFactor);
         DrawSegment(MaxZoom, RotationAngle, ZoomLevel, MinZoom);
         // Marking a selection enables the map view's clear and underline commands.
         HasSelection = true;

@@ -114,11 +114,11 @@ if(ContoursLayer !=null){
 ContoursLayer=null;
 }
 if(LabelLayer !=null){
-((TGIS_Viewer)MapViewer).Delete(CallerCheck.az(968696405));
+((TGIS_Viewer)MapViewer).Delete(LabelLayer.Name);
 LabelLayer=null;
 }
 if(RouteLayer !=null){
-((TGIS_Viewer)MapViewer).Delete(CallerCheck.az(968696420));
+((TGIS_Viewer)MapViewer).Delete(RouteLayer.Name);
 RouteLayer=null;
 }
 if(ParcelLayer !=null){

@@ -67,8 +67,8 @@ public sealed partial class MapForm : Form
             RotateView(HomeLatitude, HomeLongitude, 0, true);
             DrawFrame(HomeLatitude, HomeLongitude, MaxPitchDegrees, true, false);
         }
-        // The line goes on layer "v", so this throws if that layer is absent.
-        TGIS_Shape shape = ((TGIS_LayerVector)(MapViewer.Get("v"))).CreateShape(TGIS_ShapeType.Arc);
+        // The line goes on the overlay layer BaseLayer, so this throws if that layer is absent.
+        TGIS_Shape shape = ((TGIS_LayerVector)(MapViewer.Get(BaseLayer.Name))).CreateShape(TGIS_ShapeType.Arc);
         shape.Params.Line.Color = System.Drawing.Color.Magenta;
         shape.Params.Line.Width = -2;
         shape.Lock(TGIS_Lock.Extent);
@@ -169,7 +169,7 @@ public sealed partial class MapForm : Form
                                 TitleSuffix = routeReader["n"].ToString();
                                 if (rowCount == 2)
                                 {
-                                    DrawTargetLine(ReportText, TitleSuffix, MaxZoom, RotationAngle, ZoomLevel, MinZoom, ScaleFactor);
+                                    ComputeAndShowPace(ReportText, TitleSuffix, MaxZoom, RotationAngle, ZoomLevel, MinZoom, ScaleFactor);
                                     return;
                                 }
                             }
@@ -324,13 +324,13 @@ public sealed partial class MapForm : Form
             // built.
             if (OverlayLayer != null)
             {
-                MapViewer.Delete("a");
+                MapViewer.Delete(OverlayLayer.Name);
                 OverlayLayer = null;
             }
 
             if (BaseLayer != null)
             {
-                MapViewer.Delete("v");
+                MapViewer.Delete(BaseLayer.Name);
                 BaseLayer = null;
             }
 
@@ -338,7 +338,7 @@ public sealed partial class MapForm : Form
             {
                 if (PointsLayer != null)
                 {
-                    MapViewer.Delete("k");
+                    MapViewer.Delete(PointsLayer.Name);
                     PointsLayer = null;
                 }
 
@@ -350,7 +350,7 @@ public sealed partial class MapForm : Form
             {
                 if (PointsLayer != null)
                 {
-                    MapViewer.Delete("k");
+                    MapViewer.Delete(PointsLayer.Name);
                     PointsLayer = null;
                 }
             }
@@ -359,7 +359,7 @@ public sealed partial class MapForm : Form
             {
                 if (BoundaryLayer != null)
                 {
-                    MapViewer.Delete("l");
+                    MapViewer.Delete(BoundaryLayer.Name);
                     BoundaryLayer = null;
                 }
 
@@ -371,7 +371,7 @@ public sealed partial class MapForm : Form
             {
                 if (BoundaryLayer != null)
                 {
-                    MapViewer.Delete("l");
+                    MapViewer.Delete(BoundaryLayer.Name);
                     BoundaryLayer = null;
                 }
             }
@@ -380,7 +380,7 @@ public sealed partial class MapForm : Form
             {
                 if (GridLayer2 != null)
                 {
-                    MapViewer.Delete("g");
+                    MapViewer.Delete(GridLayer2.Name);
                     GridLayer2 = null;
                 }
 
@@ -392,7 +392,7 @@ public sealed partial class MapForm : Form
             {
                 if (GridLayer2 != null)
                 {
-                    MapViewer.Delete("g");
+                    MapViewer.Delete(GridLayer2.Name);
                     GridLayer2 = null;
                 }
             }
@@ -401,14 +401,14 @@ public sealed partial class MapForm : Form
             {
                 if (GridLayer != null)
                 {
-                    MapViewer.Delete("q");
+                    MapViewer.Delete(GridLayer.Name);
                     GridLayer = null;
                 }
                 // The label layers "r" and "t" depend on the line layers in the same branch; they
                 // are deleted here whether or not IsRecording will recreate them.
                 if (LabelLayer != null)
                 {
-                    MapViewer.Delete("r");
+                    MapViewer.Delete(LabelLayer.Name);
                     LabelLayer = null;
                 }
 
@@ -424,12 +424,12 @@ public sealed partial class MapForm : Form
 
                 if (ContoursLayer != null)
                 {
-                    MapViewer.Delete("s");
+                    MapViewer.Delete(ContoursLayer.Name);
                     ContoursLayer = null;
                 }
                 if (RouteLayer != null)
                 {
-                    MapViewer.Delete("t");
+                    MapViewer.Delete(RouteLayer.Name);
                     RouteLayer = null;
                 }
 
@@ -447,22 +447,22 @@ public sealed partial class MapForm : Form
             {
                 if (GridLayer != null)
                 {
-                    MapViewer.Delete("q");
+                    MapViewer.Delete(GridLayer.Name);
                     GridLayer = null;
                 }
                 if (ContoursLayer != null)
                 {
-                    MapViewer.Delete("s");
+                    MapViewer.Delete(ContoursLayer.Name);
                     ContoursLayer = null;
                 }
                 if (LabelLayer != null)
                 {
-                    MapViewer.Delete("r");
+                    MapViewer.Delete(LabelLayer.Name);
                     LabelLayer = null;
                 }
                 if (RouteLayer != null)
                 {
-                    MapViewer.Delete("t");
+                    MapViewer.Delete(RouteLayer.Name);
                     RouteLayer = null;
                 }
             }
@@ -470,7 +470,7 @@ public sealed partial class MapForm : Form
             {
                 if (ParcelLayer != null)
                 {
-                    MapViewer.Delete("p");
+                    MapViewer.Delete(ParcelLayer.Name);
                     ParcelLayer = null;
                 }
 
@@ -482,7 +482,7 @@ public sealed partial class MapForm : Form
             {
                 if (ParcelLayer != null)
                 {
-                    MapViewer.Delete("p");
+                    MapViewer.Delete(ParcelLayer.Name);
                     ParcelLayer = null;
                 }
             }
@@ -491,7 +491,7 @@ public sealed partial class MapForm : Form
             {
                 if (MarkerLayer != null)
                 {
-                    MapViewer.Delete("h");
+                    MapViewer.Delete(MarkerLayer.Name);
                     MarkerLayer = null;
                 }
 
@@ -503,7 +503,7 @@ public sealed partial class MapForm : Form
             {
                 if (MarkerLayer != null)
                 {
-                    MapViewer.Delete("h");
+                    MapViewer.Delete(MarkerLayer.Name);
                     MarkerLayer = null;
                 }
             }
@@ -512,7 +512,7 @@ public sealed partial class MapForm : Form
             {
                 if (BuildingsLayer != null)
                 {
-                    MapViewer.Delete("o");
+                    MapViewer.Delete(BuildingsLayer.Name);
                     BuildingsLayer = null;
                 }
 
@@ -524,7 +524,7 @@ public sealed partial class MapForm : Form
             {
                 if (BuildingsLayer != null)
                 {
-                    MapViewer.Delete("o");
+                    MapViewer.Delete(BuildingsLayer.Name);
                     BuildingsLayer = null;
                 }
             }
@@ -756,7 +756,7 @@ public sealed partial class MapForm : Form
             DrawAtHeading(HomeLatitude, HomeLongitude, MaxPitchDegrees);
             if (ZoomLevel != 0)
             {
-                DrawTargetLine(ReportText, TitleSuffix, HomeLatitude, HomeLongitude, ZoomLevel, MinZoom, ScaleFactor);
+                ComputeAndShowPace(ReportText, TitleSuffix, HomeLatitude, HomeLongitude, ZoomLevel, MinZoom, ScaleFactor);
             }
         }
     }
@@ -771,7 +771,7 @@ public sealed partial class MapForm : Form
         DrawFrame(HomeLatitude, HomeLongitude, MaxPitchDegrees, true, false);
 
         PitchLabel.Text = "ag";
-        SettingsDialog dialog = new SettingsDialog();
+        OptionsForm dialog = new OptionsForm();
         dialog.ShowDialog();
         dialog.Dispose();
 

@@ -11,22 +11,6 @@ using TatukGIS.NDK;
 public sealed partial class MapForm : System.Windows.Forms.Form
 {
     /// <summary>
-    /// Reads one key from an INI file into a caller-supplied buffer; Size caps how many characters
-    /// come back.
-    /// </summary>
-    [DllImport("kernel32.dll")]
-    private static extern int GetPrivateProfileString(string Section, string Key,
-       string Default, StringBuilder RetVal, int Size, string Filename);
-    [DllImport("kernel32.dll")]
-    private static extern bool WritePrivateProfileString(string Section, string Key,
-       string Value, string Filename);
-
-    [DllImport("user32.dll")]
-    public static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
-    [DllImport("user32.dll")]
-    public static extern bool ReleaseCapture();
-
-    /// <summary>
     /// Sets each layer's Active flag from the INI file, using graf to pick which key to read. Safe
     /// to call from any thread, because the call is re-sent to the viewer's UI thread.
     /// </summary>

@@ -34,13 +34,15 @@ public sealed partial class MapForm
                 oCommInt.Parameters.AddWithValue("@New_Icon", ObjName);
                 using (oReadInt = oCommInt.ExecuteReader())
                 {
-                    oReadInt.Read();
-                    OrderStr = oReadInt["Order_Num"].ToString();
+                    if (oReadInt.Read())
+                    {
+                        OrderStr = oReadInt["Order_Num"].ToString();
+                    }
                 }
             }
             int CodeInt = 1;
             string CodeStr = string.Empty;
-            // A NULL Order_Num reads back as an empty string, which leaves the code at 1.
+            // No place yet, or a NULL Order_Num read back as an empty string, leaves the code at 1.
             // Otherwise the new place goes one past the highest order for this icon. For example,
             // 7 gives 8.
             if (OrderStr != string.Empty)
@@ -131,7 +133,7 @@ public sealed partial class MapForm
         // Renumbering and the count refresh run after the connection is disposed, because each
         // opens its own connection.
         RenumberEntries();
-        RefreshLayerCount();
+        LoadLayerOptions();
     }
 
     private void AddNumberedEntry()
@@ -151,8 +153,10 @@ public sealed partial class MapForm
             {
                 using (oReadInt = oCommInt.ExecuteReader())
                 {
-                    oReadInt.Read();
-                    OrderStr = oReadInt["Name"].ToString();
+                    if (oReadInt.Read())
+                    {
+                        OrderStr = oReadInt["Name"].ToString();
+                    }
                 }
             }
             // Route names must parse as integers. The new route takes the last name plus one, so
@@ -174,7 +178,7 @@ public sealed partial class MapForm
         {
             m_dbConnection.Dispose();
         }
-        RefreshLayerCount();
+        LoadLayerOptions();
     }
 
     /// <summary>
@@ -203,7 +207,7 @@ public sealed partial class MapForm
         WriteCumulativeTimes(DataID);
         WriteComputedSpeeds(DataID);
         WriteRunningTotals(DataID);
-        RefreshDetailRows();
+        ReloadEntryPoints(DataID);
     }
 
     private void RenumberEntries()
@@ -507,11 +511,11 @@ public sealed partial class MapForm
         SettingsMinBox.Text = lblMyPlace;
         if (IniFileName == RadianApplication.Distance.Nauticalmile)
         {
-            SettingsValueBox.Text = iMetricResult.ToString("0.00") + Kilometrs;
+            SettingsValueBox.Text = iMetricResult.ToString("0.00") + Nautics;
         }
         else if (IniFileName == RadianApplication.Distance.Kilometers)
         {
-            SettingsValueBox.Text = iMetricResult.ToString("0.00") + Nautics;
+            SettingsValueBox.Text = iMetricResult.ToString("0.00") + Kilometrs;
         }
         // 999 is the value that shows NA in place of a bearing.
         if (x == 999)

@@ -65,6 +65,7 @@ public sealed partial class MapForm : Form
 		this.CautionPaddingY = (int)(this.CautionMarginX * zoom);
 		this.AlertBorderWidth = (int)(this.AlertPaddingX * zoom);
 		this.NormalBorderWidth = (int)(this.NormalPaddingX * zoom);
+		this.StatusBorderWidth = (int)(this.SelectionSize * zoom);
 		this.PrimaryBorderWidth = (int)(20.0 * zoom);
 		LeftPanel.Location = new Point((int)Math.Round(90.0 / scaleX), (int)Math.Round(90.0 / scaleY));
 		Panel leftPanel = LeftPanel;
@@ -372,9 +373,9 @@ public sealed partial class MapForm : Form
 	private double ComputeScaledValue(double lat1, double lon1, double lat2, double lon2, string unit)
 	{
 		double distance = 0.0;
-		// GeometryMath.nl returns the distance in the base unit; for the matching unit name it is
+		// GeometryMath.HaversineDistance returns kilometres; for the matching unit name it is
 		// multiplied by 0.539957, the kilometre to nautical mile ratio, so 100 becomes about 54.
-		distance = GeometryMath.nl(lat1, lon1, lat2, lon2);
+		distance = GeometryMath.HaversineDistance(lat1, lon1, lat2, lon2);
 		if (unit == CallerCheck.az(968690557))
 		{
 			distance *= 0.539957;
