@@ -32,7 +32,7 @@ public sealed partial class MapForm
 
     private void InitializeLayers()
     {
-        string programFolder = AppDomain.CurrentDomain.BaseDirectory;
+        string programFolder = Path.GetDirectoryName(typeof(MapForm).Assembly.Location);
         Database = new SQLiteConnection("Data Source=" + Path.Combine(programFolder, "MapData.db3") + ";Version=3;FailIfMissing=True;");
         Database.Open();
         // The route file is made from the schema script on first start.
@@ -203,6 +203,11 @@ public sealed partial class MapForm
         }
         RouteGrid.Visible = airports;
         WaypointGrid.Visible = !airports;
+        // The radio buttons take the frequency of the current row: the two NAV receivers for
+        // VORs, the ADF for NDBs.
+        CoordinatesLabel.Text = tid == "k" && !airports ? "NAV1" : string.Empty;
+        ScaleLabel.Text = tid == "k" && !airports ? "NAV2" : string.Empty;
+        NoteLabel.Text = tid == "l" && !airports ? "ADF" : string.Empty;
         PageIndex = rows.Count;
         if (PageIndex > 0)
         {
