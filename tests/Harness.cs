@@ -94,6 +94,41 @@ internal static class Harness
         }
     }
 
+    /// <summary>
+    /// Hands the map to Manager on a free loopback port, sends the calls there as the simulator
+    /// does, and pumps the form's messages until done says so or five seconds pass.
+    /// </summary>
+    public static void Simulate(MapForm map, Func<bool> done, params string[] calls)
+    {
+        int port;
+        using (UdpClient probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+        {
+            port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+        }
+        Manager.Map = map;
+        Manager.initMSFS(port, "HOME");
+        try
+        {
+            using (UdpClient simulator = new UdpClient())
+            {
+                foreach (string call in calls)
+                {
+                    byte[] data = Encoding.ASCII.GetBytes(call);
+                    simulator.Send(data, data.Length, new IPEndPoint(IPAddress.Loopback, port));
+                }
+            }
+            DateTime until = DateTime.Now.AddSeconds(5);
+            while (!done() && DateTime.Now < until)
+            {
+                Pump();
+            }
+        }
+        finally
+        {
+            Manager.simConnectClose();
+        }
+    }
+
     public static void Pump(int milliseconds = 50)
     {
         DateTime until = DateTime.Now.AddMilliseconds(milliseconds);

@@ -37,34 +37,8 @@ public class JobTests
     {
         using (MapForm map = StartMap())
         {
-            int port;
-            using (UdpClient probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            {
-                port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
-            }
-            Manager.Map = map;
-            Manager.initMSFS(port, "HOME");
-            try
-            {
-                using (UdpClient simulator = new UdpClient())
-                {
-                    foreach (string call in new[] { "SetSpeedFactor 46.5", "SetOffsetX 6.9", "SetTargetRatio 30", "SetTimerRunning True" })
-                    {
-                        byte[] data = Encoding.ASCII.GetBytes(call);
-                        simulator.Send(data, data.Length, new IPEndPoint(IPAddress.Loopback, port));
-                    }
-                }
-                DateTime until = DateTime.Now.AddSeconds(5);
-                while (!map.IsTimerRunning() && DateTime.Now < until)
-                {
-                    Pump();
-                }
-                Call(map, "RedrawIfReady");
-            }
-            finally
-            {
-                Manager.simConnectClose();
-            }
+            Simulate(map, map.IsTimerRunning, "SetSpeedFactor 46.5", "SetOffsetX 6.9", "SetTargetRatio 30", "SetTimerRunning True");
+            Call(map, "RedrawIfReady");
             TGIS_ViewerWnd viewer = Get<TGIS_ViewerWnd>(map, "MapViewer");
             Assert.Equal(6378137 * 6.9 * Math.PI / 180, viewer.Center.X, 0);
             Assert.Equal(-30 * Math.PI / 180, viewer.RotationAngle, 6);

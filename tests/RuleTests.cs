@@ -209,33 +209,7 @@ public class RuleTests
     {
         using (MapForm map = StartMap())
         {
-            int port;
-            using (UdpClient probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            {
-                port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
-            }
-            Manager.Map = map;
-            Manager.initMSFS(port, "HOME");
-            try
-            {
-                using (UdpClient simulator = new UdpClient())
-                {
-                    foreach (string call in new[] { "Hide", "ApplyZoom 2", "SetOffsetX 6.9" })
-                    {
-                        byte[] data = Encoding.ASCII.GetBytes(call);
-                        simulator.Send(data, data.Length, new IPEndPoint(IPAddress.Loopback, port));
-                    }
-                }
-                DateTime until = DateTime.Now.AddSeconds(5);
-                while (map.GetOffsetX() == 0 && DateTime.Now < until)
-                {
-                    Pump();
-                }
-            }
-            finally
-            {
-                Manager.simConnectClose();
-            }
+            Simulate(map, () => map.GetOffsetX() != 0, "Hide", "ApplyZoom 2", "SetOffsetX 6.9");
             Assert.Equal(6.9, map.GetOffsetX());
             Assert.True(map.Visible);
             Assert.Equal(494, map.Width);
