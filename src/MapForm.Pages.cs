@@ -169,17 +169,12 @@ public sealed partial class MapForm
         double latitude = Math.Round(HomeLatitude);
         double longitude = Math.Round(HomeLongitude);
         List<object[]> rows = new List<object[]>();
-        using (SQLiteCommand command = new SQLiteCommand((airports ? "SELECT pid, lat, lng, n, '' AS f FROM tpoint WHERE" : "SELECT pid, lat, lng, n, f FROM navpoint WHERE tid = @tid AND")
-            + " lat BETWEEN @latMin AND @latMax AND lng BETWEEN @lngMin AND @lngMax", Database))
+        using (SQLiteCommand command = BoxCommand(airports ? "SELECT pid, lat, lng, n, '' AS f FROM tpoint WHERE" : "SELECT pid, lat, lng, n, f FROM navpoint WHERE tid = @tid AND", latitude, longitude))
         {
             if (!airports)
             {
                 command.Parameters.AddWithValue("@tid", tid);
             }
-            command.Parameters.AddWithValue("@latMin", latitude - 2);
-            command.Parameters.AddWithValue("@latMax", latitude + 2);
-            command.Parameters.AddWithValue("@lngMin", longitude - 2);
-            command.Parameters.AddWithValue("@lngMax", longitude + 2);
             using (SQLiteDataReader reader = command.ExecuteReader())
             {
                 while (reader.Read())
@@ -215,6 +210,19 @@ public sealed partial class MapForm
         }
     }
 
+    /// <summary>
+    /// A query on the map data file limited to the two-degree box around a rounded position.
+    /// </summary>
+    private SQLiteCommand BoxCommand(string select, double latitude, double longitude)
+    {
+        SQLiteCommand command = new SQLiteCommand(select + " lat BETWEEN @latMin AND @latMax AND lng BETWEEN @lngMin AND @lngMax", Database);
+        command.Parameters.AddWithValue("@latMin", latitude - 2);
+        command.Parameters.AddWithValue("@latMax", latitude + 2);
+        command.Parameters.AddWithValue("@lngMin", longitude - 2);
+        command.Parameters.AddWithValue("@lngMax", longitude + 2);
+        return command;
+    }
+
     private void LoadPointShapes(double latitude, double longitude)
     {
         LoadNavpointShapes("k", PointsLayer, latitude, longitude);
@@ -240,14 +248,9 @@ public sealed partial class MapForm
 
     private void LoadNavpointShapes(string tid, TGIS_LayerVector layer, double latitude, double longitude)
     {
-        using (SQLiteCommand command = new SQLiteCommand("SELECT pid, lat, lng, n FROM navpoint WHERE tid = @tid"
-            + " AND lat BETWEEN @latMin AND @latMax AND lng BETWEEN @lngMin AND @lngMax", Database))
+        using (SQLiteCommand command = BoxCommand("SELECT pid, lat, lng, n FROM navpoint WHERE tid = @tid AND", latitude, longitude))
         {
             command.Parameters.AddWithValue("@tid", tid);
-            command.Parameters.AddWithValue("@latMin", latitude - 2);
-            command.Parameters.AddWithValue("@latMax", latitude + 2);
-            command.Parameters.AddWithValue("@lngMin", longitude - 2);
-            command.Parameters.AddWithValue("@lngMax", longitude + 2);
             using (SQLiteDataReader reader = command.ExecuteReader())
             {
                 while (reader.Read())
