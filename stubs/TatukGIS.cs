@@ -293,6 +293,9 @@ namespace TatukGIS.NDK
         public TGIS_CSCoordinateSystem CS;
         public TGIS_Extent Extent;
 
+        // The viewer the layer was added to, repainted when a shape of the layer moves.
+        internal Control Viewer;
+
         // Configuration files are not read.
         public void ReadConfig() { }
     }
@@ -402,7 +405,7 @@ namespace TatukGIS.NDK
 
         public TGIS_Point GetPoint(int part, int index) => Parts[part][index];
 
-        // Moves the whole shape so that its first point lands on point.
+        // Moves the whole shape so that its first point lands on point, and repaints its viewer.
         public void SetPosition(TGIS_Point point, object reference, int precision)
         {
             if (Parts.Count == 0 || Parts[0].Count == 0)
@@ -412,6 +415,7 @@ namespace TatukGIS.NDK
             foreach (List<TGIS_Point> part in Parts)
                 for (int i = 0; i < part.Count; i++)
                     part[i] = new TGIS_Point(part[i].X + dx, part[i].Y + dy);
+            Layer.Viewer?.Invalidate();
         }
 
         public void SetField(string name, object value) => values[name] = value;
@@ -551,7 +555,11 @@ namespace TatukGIS.NDK.WinForms
             }
         }
 
-        public void Add(TGIS_LayerAbstract layer) => items.Add(layer);
+        public void Add(TGIS_LayerAbstract layer)
+        {
+            items.Add(layer);
+            layer.Viewer = this;
+        }
 
         // The first layer with this name (case ignored), or null.
         public TGIS_LayerAbstract Get(string name)
