@@ -780,7 +780,7 @@ public sealed partial class MapForm : Form
         UpdateVisibleLayers(true);
         SetLayersActive(false);
         SetLayersActive(true);
-        SetActiveView("ah");
+        SetActiveView(CallerCheck.az(968690489));
         RefreshTimer.Start();
     }
 

@@ -173,15 +173,30 @@ public class JobTests
     }
 
     [Fact]
-    public void OptionsDialogSavesAndLoadsItsProfile()
+    public void OptionsFromTheContextMenuSaveTheProfileAndReturnToTheMap()
     {
-        NewSettingsFolder();
-        using (OptionsForm options = new OptionsForm())
+        using (MapForm map = StartMap())
+        using (Timer closer = new Timer { Interval = 100 })
         {
-            options.Show();
-            Get<NumericUpDown>(options, "sizeUpDown").Value = 5;
-            Get<CheckBox>(options, "checkBox3").Checked = false;
-            Call(options, "OnOkClick", options, EventArgs.Empty);
+            Fly(map, 46.5, 6.9, 0, 0);
+            closer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form is OptionsForm dialog)
+                    {
+                        closer.Stop();
+                        Get<NumericUpDown>(dialog, "sizeUpDown").Value = 5;
+                        Get<CheckBox>(dialog, "checkBox3").Checked = false;
+                        Call(dialog, "OnOkClick", dialog, EventArgs.Empty);
+                        return;
+                    }
+                }
+            };
+            closer.Start();
+            Get<ContextMenuStrip>(map, "ContextMenu").Items[2].PerformClick();
+            Assert.Equal(Id(968690489), Get<string>(map, "BackupFolder"));
+            Assert.True(Get<TGIS_ViewerWnd>(map, "MapViewer").Visible);
         }
         using (OptionsForm options = new OptionsForm())
         {
