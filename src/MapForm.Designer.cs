@@ -222,6 +222,9 @@ public sealed partial class MapForm
         grid.DefaultCellStyle.BackColor = Color.Black;
         grid.DefaultCellStyle.ForeColor = Color.White;
         grid.DefaultCellStyle.SelectionBackColor = Color.DarkCyan;
+        // Mono draws a cell's text only when its whole line fits inside the cell less the padding,
+        // and ApplyZoom's 12-point font is a little taller than its rows; .NET clamps this padding to zero.
+        grid.DefaultCellStyle.Padding = new Padding(0, -2, 0, -2);
         grid.AlternatingRowsDefaultCellStyle.BackColor = Color.FromArgb(24, 24, 24);
         for (int i = 0; i < columns.Length; i++)
         {

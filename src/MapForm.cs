@@ -268,6 +268,8 @@ public sealed partial class MapForm : Form
 		}
 		ReportHeaderBox.Location = new Point((int)Math.Round(12.0 / scaleX), (int)Math.Round(7.0 / scaleY));
 		HistoryGrid.ColumnHeadersDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
+		// The header grows with its font from the grid's own 23 pixels; Mono draws no text in a header too low for it.
+		HistoryGrid.ColumnHeadersHeight = (int)Math.Round(23.0 * zoom);
 		HistoryGrid.DefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		HistoryGrid.AlternatingRowsDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		ReportHeaderBox.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
@@ -300,6 +302,7 @@ public sealed partial class MapForm : Form
 		{
 		}
 		FilterGrid.ColumnHeadersDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
+		FilterGrid.ColumnHeadersHeight = (int)Math.Round(23.0 * zoom);
 		FilterGrid.DefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		FilterGrid.AlternatingRowsDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		ExportNameBox.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
