@@ -614,71 +614,74 @@ public sealed partial class MapForm : Form
     private void OnMapMouseDown(object sender, MouseEventArgs e)
     {
         // The map is locked for the whole handler so captions and layers changed by a command
-        // repaint once, on the Unlock at the end. Every path below falls through to Unlock, but an
-        // exception thrown in between would leave the map locked.
+        // repaint once, on the Unlock at the end, which runs even when a command throws.
         MapViewer.Lock();
-        IsLoaded = true;
-
-        // GetElementAt can return null when the press hits no element, and element.Name would then
-        // throw. The code treats every press as landing on some element.
-        Element element = InstrumentWidget.GetElementAt(e.X, e.Y);
-
-        int[] buttonIds =
+        try
         {
-            968692869, 968692893, 968692917, 968692813, 968692837, 968692861,
-            968692757, 968692781, 968693189, 968693213, 968693236, 968693135,
-            968693158, 968693177, 968693072, 968693099, 968692994, 968693029,
-            968693052, 968693463, 968693486, 968693499, 968693399, 968693411,
-            968693438, 968693322
-        };
+            IsLoaded = true;
 
-        // The gauge element's name is compared, ordinally, with each button name in turn. A match
-        // sends the press to HandleCommand for the current view, and any other element counts as
-        // background for dragging.
-        bool isButton = false;
-        foreach (int id in buttonIds)
-        {
-            if (string.Compare(element.Name, CallerCheck.az(id)) == 0)
+            // GetElementAt returns null when the press hits no element; that counts as background.
+            Element element = InstrumentWidget.GetElementAt(e.X, e.Y);
+
+            int[] buttonIds =
             {
-                isButton = true;
-                break;
-            }
-        }
+                968692869, 968692893, 968692917, 968692813, 968692837, 968692861,
+                968692757, 968692781, 968693189, 968693213, 968693236, 968693135,
+                968693158, 968693177, 968693072, 968693099, 968692994, 968693029,
+                968693052, 968693463, 968693486, 968693499, 968693399, 968693411,
+                968693438, 968693322
+            };
 
-        if (!isButton)
-        {
-            if (e.Button == MouseButtons.Left)
+            // The gauge element's name is compared, ordinally, with each button name in turn. A match
+            // sends the press to HandleCommand for the current view, and any other element counts as
+            // background for dragging.
+            bool isButton = false;
+            foreach (int id in buttonIds)
             {
-                // While connected, a left press on the gauge outside its buttons only shows the
-                // "No" cursor and the window stays put. Dragging is allowed only when not
-                // connected.
-                if (IsConnected)
+                if (string.Compare(element?.Name, CallerCheck.az(id)) == 0)
                 {
-                    Cursor.Current = Cursors.No;
-                }
-                else
-                {
-                    Cursor.Current = Cursors.Hand;
-                    // drag the window by its caption
-                    ReleaseCapture();
-                    // Sends WM_NCLBUTTONDOWN (0xA1) with HTCAPTION (0x2), so Windows starts a
-                    // caption drag and the borderless form moves with the mouse. ReleaseCapture
-                    // must run first, because while the control still holds the mouse capture the
-                    // message does not start a move.
-                    SendMessage(this.Handle, 0xA1, 0x2, 0);
+                    isButton = true;
+                    break;
                 }
             }
-        }
-        else
-        {
-            // BackupFolder holds the view last set by SetActiveView, so the command is read in the
-            // context of the panel now shown. SaveFlags runs after every button command, whether
-            // or not the command changed anything.
-            HandleCommand(BackupFolder, element.Name, string.Empty);
-            this.SaveFlags();
-        }
 
-        MapViewer.Unlock();
+            if (!isButton)
+            {
+                if (e.Button == MouseButtons.Left)
+                {
+                    // While connected, a left press on the gauge outside its buttons only shows the
+                    // "No" cursor and the window stays put. Dragging is allowed only when not
+                    // connected.
+                    if (IsConnected)
+                    {
+                        Cursor.Current = Cursors.No;
+                    }
+                    else
+                    {
+                        Cursor.Current = Cursors.Hand;
+                        // drag the window by its caption
+                        ReleaseCapture();
+                        // Sends WM_NCLBUTTONDOWN (0xA1) with HTCAPTION (0x2), so Windows starts a
+                        // caption drag and the borderless form moves with the mouse. ReleaseCapture
+                        // must run first, because while the control still holds the mouse capture the
+                        // message does not start a move.
+                        SendMessage(this.Handle, 0xA1, 0x2, 0);
+                    }
+                }
+            }
+            else
+            {
+                // BackupFolder holds the view last set by SetActiveView, so the command is read in the
+                // context of the panel now shown. SaveFlags runs after every button command, whether
+                // or not the command changed anything.
+                HandleCommand(BackupFolder, element.Name, string.Empty);
+                this.SaveFlags();
+            }
+        }
+        finally
+        {
+            MapViewer.Unlock();
+        }
     }
     #endregion
 }

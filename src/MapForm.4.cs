@@ -169,7 +169,7 @@ foreach(object file in files){
 fullPath=System.IO.Path.GetFullPath(file.ToString());
 extension=System.IO.Path.GetExtension(file.ToString());
 layerName=System.IO.Path.GetFileNameWithoutExtension(file.ToString());
-if(string.Compare(extension,CallerCheck.az(968687807))==0){
+if(string.Compare(extension,CallerCheck.az(968687807),StringComparison.OrdinalIgnoreCase)==0){
 Color lineColor=Color.White;
 Color areaColor=Color.White;
 int width=1;
@@ -194,9 +194,9 @@ noFill=bool.Parse(ReadIniValue(CallerCheck.az(968689734)+index.ToString(),Caller
 if(ReadIniValue(CallerCheck.az(968689734)+index.ToString(),CallerCheck.az(968690175),IniPath) !=null){
 noOutline=bool.Parse(ReadIniValue(CallerCheck.az(968689734)+index.ToString(),CallerCheck.az(968690175),IniPath));}
 this.AddShapeLayer(layerName,fullPath,lineColor,areaColor,width,transparency,noFill,noOutline);}
-else if(string.Compare(extension,CallerCheck.az(968696350))==0 ||string.Compare(extension,CallerCheck.az(968696355))==0){
+else if(string.Compare(extension,CallerCheck.az(968696350),StringComparison.OrdinalIgnoreCase)==0 ||string.Compare(extension,CallerCheck.az(968696355),StringComparison.OrdinalIgnoreCase)==0){
 AddTiffLayer(layerName,fullPath);}
-else if(string.Compare(extension,CallerCheck.az(968696375))==0){
+else if(string.Compare(extension,CallerCheck.az(968696375),StringComparison.OrdinalIgnoreCase)==0){
 // The name is recorded for every file, even one whose extension matched no branch, so the
 // switch-off path tries to delete it too.
 AddSqliteTileLayer(layerName,fullPath);}PendingList.Add(layerName);

@@ -164,7 +164,7 @@ public sealed partial class MapForm : System.Windows.Forms.Form
         if (MapViewer.InvokeRequired)
         {
             ConvertPointHandler doGisCoordinateSystem = new ConvertPointHandler(ConvertToViewerPoint);
-            this.Invoke(doGisCoordinateSystem, new object[] { x, y });
+            p2 = (TGIS_Point)this.Invoke(doGisCoordinateSystem, new object[] { x, y });
         }
         else
         {
@@ -366,11 +366,11 @@ public sealed partial class MapForm : System.Windows.Forms.Form
         if (dx != 0 && dy != 0)
         {
             queryPriblizno = CallerCheck.az(968696858) +
-                (dx - r) + CallerCheck.az(968696883) +
-                (dx + r);
+                (dx - r).ToString(InvariantCulture) + CallerCheck.az(968696883) +
+                (dx + r).ToString(InvariantCulture);
             queryNagore = CallerCheck.az(968697288) +
-                (dy - r) + CallerCheck.az(968697312) +
-                (dy + r);
+                (dy - r).ToString(InvariantCulture) + CallerCheck.az(968697312) +
+                (dy + r).ToString(InvariantCulture);
         }
 
         string queryTip = string.Empty;
@@ -390,8 +390,10 @@ public sealed partial class MapForm : System.Windows.Forms.Form
         }
         string querySQLite = querySelect
             + queryKriterim + queryPriblizno + queryNagore + queryTip;
-        SQLiteDataAdapter pa = new SQLiteDataAdapter(querySQLite, Database);
-        pa.Fill(SensorTable);
+        using (SQLiteDataAdapter pa = new SQLiteDataAdapter(querySQLite, Database))
+        {
+            rows = pa.Fill(SensorTable);
+        }
 
         SensorBinding.DataSource = SensorTable.DefaultView;
         SensorGrid.DataSource = SensorBinding;
@@ -404,7 +406,7 @@ public sealed partial class MapForm : System.Windows.Forms.Form
     private void SelectRowByName(string ime)
     {
         // A match exists when the upper bound is 0 or more, that is, at least one row.
-        DataRow[] najdeni = SensorTable.Select(CallerCheck.az(968702717) + ime + CallerCheck.az(968702692), CallerCheck.az(968696925));
+        DataRow[] najdeni = SensorTable.Select(CallerCheck.az(968702717) + ime.Replace("'", "''") + CallerCheck.az(968702692), CallerCheck.az(968696925));
         if (najdeni.GetUpperBound(0) >= 0)
         {
             // DataView.Find searches on the view's sort key, so the view is sorted by the same
@@ -416,7 +418,7 @@ public sealed partial class MapForm : System.Windows.Forms.Form
 
     private void SelectRowByTitle(string naslov)
     {
-        DataRow[] najdeni = SensorTable.Select(CallerCheck.az(968702602) + naslov + CallerCheck.az(968702692), CallerCheck.az(968702023));
+        DataRow[] najdeni = SensorTable.Select(CallerCheck.az(968702602) + naslov.Replace("'", "''") + CallerCheck.az(968702692), CallerCheck.az(968702023));
         if (najdeni.GetUpperBound(0) >= 0)
         {
             SensorTable.DefaultView.Sort = CallerCheck.az(968702023);

@@ -83,10 +83,10 @@ public sealed partial class MapForm
         {
             m_dbConnection.Open();
             string CodeStr = string.Empty;
-            double CodeInt = double.Parse(DataID);
+            double CodeInt = double.Parse(DataID, InvariantCulture);
             // Subtracting 0.5 gives an Order_Num that sorts just before the given one without
-            // renumbering the others. For example, "4" becomes "3.5". DataID is parsed with the
-            // current culture but written back with the invariant one.
+            // renumbering the others. For example, "4" becomes "3.5". DataID is parsed and written
+            // back with the invariant culture, as orders are stored.
             CodeInt -= 0.5;
             CodeStr = CodeInt.ToString(InvariantCulture);
 
@@ -116,9 +116,16 @@ public sealed partial class MapForm
         {
             m_dbConnection.Open();
             SQLiteCommand oConnInt = new SQLiteCommand(m_dbConnection);
-            // The plan rows that point at the route are deleted before the route itself.
+            // The plan rows, places and legs that point at the route are deleted before the route
+            // itself, so that no route renumbered into its name takes them over.
             oConnInt.CommandText = "DELETE FROM Route_Plan WHERE Parent_Route = @New_1;";
             oConnInt.Parameters.AddWithValue("@New_1", DataID);
+            oConnInt.ExecuteNonQuery();
+
+            oConnInt.CommandText = "DELETE FROM Place WHERE Icon = @New_1;";
+            oConnInt.ExecuteNonQuery();
+
+            oConnInt.CommandText = "DELETE FROM segment WHERE sid = @New_1;";
             oConnInt.ExecuteNonQuery();
 
             oConnInt.CommandText = "DELETE FROM Route WHERE Name = @New_1;";
@@ -222,9 +229,10 @@ public sealed partial class MapForm
         try
         {
             m_dbConnection.Open();
-            // Matched routes are renamed 1, 2, 3, ... in the order the join returns them. The
-            // updates use the same connection while the reader is still open.
-            using (oConnInt = new SQLiteCommand("SELECT r.*  FROM Route r INNER JOIN Itineraire i ON r.Name = i.parent_route", m_dbConnection))
+            // Routes are renamed 1, 2, 3, ... in the order of their names, each once, so no name is
+            // taken before its route is renamed. The updates use the same connection while the
+            // reader is still open.
+            using (oConnInt = new SQLiteCommand("SELECT Name FROM Route ORDER BY Name", m_dbConnection))
             {
                 using (oReadInt = oConnInt.ExecuteReader())
                 {
@@ -238,11 +246,17 @@ public sealed partial class MapForm
                             oCommInt.Parameters.AddWithValue("@NEW_1", i.ToString());
                             oCommInt.ExecuteNonQuery();
 
-                            // Plan rows are renamed with their route so that parent_route keeps
-                            // pointing at it.
+                            // Plan rows, places and legs are renamed with their route so that
+                            // parent_route, Icon and sid keep pointing at it.
                             oCommInt.CommandText = "UPDATE Route_Plan SET parent_route = @NEW_1 WHERE parent_route = @NEW_0;";
                             oCommInt.Parameters.AddWithValue("@NEW_0", oReadInt["Name"].ToString());
                             oCommInt.Parameters.AddWithValue("@NEW_1", i.ToString());
+                            oCommInt.ExecuteNonQuery();
+
+                            oCommInt.CommandText = "UPDATE Place SET Icon = @NEW_1 WHERE Icon = @NEW_0;";
+                            oCommInt.ExecuteNonQuery();
+
+                            oCommInt.CommandText = "UPDATE segment SET sid = @NEW_1 WHERE sid = @NEW_0;";
                             oCommInt.ExecuteNonQuery();
                         }
                     }
@@ -337,7 +351,7 @@ public sealed partial class MapForm
         try
         {
             m_dbConnection.Open();
-            using (SQLiteCommand oConn = new SQLiteCommand("SELECT Nom, Long_Loc - lag(Long_Loc, 1,0) OVER (ORDER BY Name) AS LONG_DIFF from Itineraire as I INNER JOIN Place as P ON I.Nom=P.name where Parent_Route = @Route_ID ORDER BY ORDRE;", m_dbConnection))
+            using (SQLiteCommand oConn = new SQLiteCommand("SELECT Nom, Long_Loc - lag(Long_Loc, 1,0) OVER (ORDER BY ORDRE) AS LONG_DIFF from Itineraire as I INNER JOIN Place as P ON I.Nom=P.name where Parent_Route = @Route_ID ORDER BY ORDRE;", m_dbConnection))
             {
                 oConn.Parameters.AddWithValue("@Route_ID", DataID);
                 decimal LONG_DIFF = 0;
@@ -591,7 +605,7 @@ public sealed partial class MapForm
                             SpeedMetric = SPEED_VALUE * 1.852;
                             StandardResult = Math.Round(Convert.ToDecimal(Convert.ToDouble(iMetricResult) / SpeedMetric) * 60, 1);
                         }
-                        TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue)));
+                        TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(MaxZoom, RotationAngle, ZoomLevel, MinZoom)));
                         ShowResultLabels(ReportText, TitleSuffix, iMetricResult, TotalRoute_Dist, StandardResult);
 
                         if (IsDirty)

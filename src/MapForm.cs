@@ -268,8 +268,9 @@ public sealed partial class MapForm : Form
 		}
 		ReportHeaderBox.Location = new Point((int)Math.Round(12.0 / scaleX), (int)Math.Round(7.0 / scaleY));
 		HistoryGrid.ColumnHeadersDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
-		// The header grows with its font from the grid's own 23 pixels; Mono draws no text in a header too low for it.
-		HistoryGrid.ColumnHeadersHeight = (int)Math.Round(23.0 * zoom);
+		// The header grows with its font from the grid's own 23 pixels, and shrinks no lower than the grid's
+		// least of 4; Mono draws no text in a header too low for it.
+		HistoryGrid.ColumnHeadersHeight = Math.Max(4, (int)Math.Round(23.0 * zoom));
 		HistoryGrid.DefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		HistoryGrid.AlternatingRowsDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		ReportHeaderBox.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
@@ -302,7 +303,7 @@ public sealed partial class MapForm : Form
 		{
 		}
 		FilterGrid.ColumnHeadersDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
-		FilterGrid.ColumnHeadersHeight = (int)Math.Round(23.0 * zoom);
+		FilterGrid.ColumnHeadersHeight = Math.Max(4, (int)Math.Round(23.0 * zoom));
 		FilterGrid.DefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		FilterGrid.AlternatingRowsDefaultCellStyle.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(12.0 * zoom), FontStyle.Bold);
 		ExportNameBox.Font = new Font(CallerCheck.az(968688766), Convert.ToSingle(10.0 * zoom), FontStyle.Bold);
@@ -357,16 +358,19 @@ public sealed partial class MapForm : Form
 		PerpetuumSoft.Instrumentation.Model.Element element = InstrumentWidget.GetElementAt(e.X, e.Y);
 		// Zoom changes only while IsConnected is false, which RestoreViewState loads from the same
 		// INI key SaveViewState writes from CloseMenuItem.Checked, and only when the pointer is
-		// over none of the four excluded elements. GetElementAt result is dereferenced directly,
-		// so a point over no element reaches element.Name.
-		if (!IsConnected && string.Compare(element.Name, CallerCheck.az(968695417)) != 0 && string.Compare(element.Name, CallerCheck.az(968695312)) != 0 && string.Compare(element.Name, CallerCheck.az(968695339)) != 0 && string.Compare(element.Name, CallerCheck.az(968695757)) != 0)
+		// over none of the four excluded elements; a point over no element is none of them.
+		if (!IsConnected && string.Compare(element?.Name, CallerCheck.az(968695417)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695312)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695339)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695757)) != 0)
 		{
 			// Each wheel notch reports a Delta of 120, so one notch changes the zoom by 120 / 1000
 			// / 4 = 0.03, the same step as the + and - keys; scrolling down gives a negative delta
 			// and shrinks the window.
 			double delta = (double)e.Delta / 1000.0 / 4.0;
-			// PlaybackRate is the zoom factor here; no lower bound is applied, so repeated
-			// scrolling down can drive it to zero or below before ApplyZoom runs.
+			// PlaybackRate is the zoom factor here; a notch that would drive it to zero or below
+			// is not taken, since ApplyZoom needs a positive size.
+			if (this.PlaybackRate + delta <= 0.0)
+			{
+				return;
+			}
 			this.PlaybackRate += delta;
 			this.ApplyZoom(this.PlaybackRate);
 			this.SaveViewState();
@@ -389,7 +393,7 @@ public sealed partial class MapForm : Form
 	private void OnKeyZoom(object sender, KeyEventArgs e)
 	{
 		// Only the numeric keypad plus and minus change the zoom, by 0.03 per key press to match
-		// one wheel notch; other keys leave it unchanged and save nothing.
+		// one wheel notch, never to zero or below; other keys leave it unchanged and save nothing.
 		double step = 0.0;
 		if (e.KeyCode == Keys.Add)
 		{
@@ -399,7 +403,7 @@ public sealed partial class MapForm : Form
 			this.SaveViewState();
 			return;
 		}
-		if (e.KeyCode == Keys.Subtract)
+		if (e.KeyCode == Keys.Subtract && this.PlaybackRate > 0.03)
 		{
 			step = -0.03;
 			this.PlaybackRate += step;

@@ -169,6 +169,13 @@ public class JobTests
             Pump();
             Assert.Equal(new Point(120, 80), map.Location);
             Assert.Equal(509, map.Width);
+            // Shrinking stops at the last step that leaves the window a size.
+            for (int i = 0; i < 40; i++)
+            {
+                Call(map, "OnKeyZoom", map, new KeyEventArgs(Keys.Subtract));
+            }
+            Call(map, "OnMapMouseWheel", map, new MouseEventArgs(MouseButtons.None, 0, 1, 1, -120));
+            Assert.InRange(Get<double>(map, "PlaybackRate"), 0.001, 0.03);
         }
     }
 

@@ -127,34 +127,45 @@ public class RuleTests
     {
         using (MapForm map = StartMap())
         {
+            // Planned in another order than their names, so that each leg is taken from the one
+            // before it in the plan.
             Call(map, "InsertEntry", "1", "A", "0", "0");
-            Call(map, "InsertEntry", "1", "B", "0", "1");
-            Call(map, "InsertEntry", "1", "C", "1", "1");
-            foreach (string place in new[] { "A", "B", "C" })
+            Call(map, "InsertEntry", "1", "C", "0", "1");
+            Call(map, "InsertEntry", "1", "B", "1", "1");
+            foreach (string place in new[] { "A", "C", "B" })
             {
                 Call(map, "RemoveEntry", "1", place);
             }
             Assert.Equal(string.Empty, Scalar(map, "SELECT DISTANCE FROM Itineraire WHERE Nom = 'A'"));
-            Assert.Equal("60.10000", Scalar(map, "SELECT DISTANCE FROM Itineraire WHERE Nom = 'B'"));
-            Assert.Equal("0", Scalar(map, "SELECT BEARING FROM Itineraire WHERE Nom = 'C'"));
+            Assert.Equal("60.10000", Scalar(map, "SELECT DISTANCE FROM Itineraire WHERE Nom = 'C'"));
             Assert.Equal("1.00000", Scalar(map, "SELECT TOTAL_DIFF FROM Itineraire WHERE Nom = 'C'"));
+            Assert.Equal("0", Scalar(map, "SELECT BEARING FROM Itineraire WHERE Nom = 'B'"));
+            Assert.Equal("1.00000", Scalar(map, "SELECT TOTAL_DIFF FROM Itineraire WHERE Nom = 'B'"));
             Assert.Equal(3, Get<int>(map, "ColumnCount"));
         }
     }
 
     [Fact]
-    public void DeletingARouteRenumbersThePlannedOnesAfterIt()
+    public void DeletingARouteRenumbersTheRestWithTheirPlacesPlansAndLegs()
     {
         using (MapForm map = StartMap())
         {
-            Call(map, "AddNumberedEntry");
-            Call(map, "AddNumberedEntry");
-            Call(map, "InsertEntry", "2", "A", "0", "0");
-            Call(map, "RemoveEntry", "2", "A");
-            Call(map, "DeleteEntries", "1");
-            Assert.Equal(1L, Scalar(map, "SELECT Name FROM Route"));
-            Assert.Equal("1", Scalar(map, "SELECT Parent_Route FROM Itineraire"));
-            Assert.Equal(1, Get<int>(map, "SelectedRow"));
+            for (int i = 0; i < 3; i++)
+            {
+                Call(map, "AddNumberedEntry");
+            }
+            Call(map, "InsertEntry", "2", "Y", "0", "0");
+            Call(map, "InsertEntry", "3", "A", "0", "0");
+            Call(map, "InsertEntry", "3", "B", "0", "1");
+            Call(map, "RemoveEntry", "3", "A");
+            Call(map, "RemoveEntry", "3", "B");
+            Call(map, "UpdateEntryFile", "3");
+            Call(map, "DeleteEntries", "2");
+            Assert.Equal("1 2", Scalar(map, "SELECT group_concat(Name, ' ') FROM (SELECT Name FROM Route ORDER BY Name)"));
+            Assert.Equal("2 2", Scalar(map, "SELECT group_concat(Parent_Route, ' ') FROM Itineraire"));
+            Assert.Equal("2 2", Scalar(map, "SELECT group_concat(Icon, ' ') FROM Place"));
+            Assert.Equal(2L, Scalar(map, "SELECT COUNT(*) FROM segment WHERE sid = '2'"));
+            Assert.Equal(2, Get<int>(map, "SelectedRow"));
         }
     }
 
