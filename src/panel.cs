@@ -66,7 +66,7 @@ public static class GeometryMath {
 	public static double[] ComputeDestination(double lat, double lon, double bearing, double distance, string dist) {
 		double R = 0.0;
 		if (dist == ("nm")) {
-			R = 3959; // In NM
+			R = 3440.065; // In NM
 		} else if (dist == ("km")) {
 			R = 6371; // In KM
 		}
@@ -247,7 +247,7 @@ public sealed class MulticastForm : Form {
 			Environment.Exit(0);
 			return;
 		}
-		else if(CommandLineArgs.Length > 9) {
+		else if(CommandLineArgs.Length > 10) {
 			homeFolder = CommandLineArgs[9];
 			DataFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + ("\\" + CommandLineArgs[2] + "\\" + homeFolder + "\\mfdGPS.ini");
 			int ifi = Bind(IPAddress.Parse(CommandLineArgs[3].Trim()));
@@ -382,6 +382,7 @@ public sealed class MulticastForm : Form {
 	void configSaveClose_OnClick(object sender, EventArgs e) {
 		var ifi = Bind(IPAddress.Parse(localAddress_TextBox.Text));
 		
+		_clientSocket?.Close();
 		_clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 		_clientSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 		_clientSocket.Bind(new IPEndPoint(IPAddress.Parse(localAddress_TextBox.Text), 45000));
@@ -442,8 +443,9 @@ internal sealed class MapState : Panel {
 	}
 
 	protected override void OnPaint(PaintEventArgs e) {
-		SolidBrush p = new SolidBrush(Color.FromArgb(100,Color.Black));
-		e.Graphics.FillRectangle(p, new Rectangle(0, 0, this.Width, this.Height));
+		using (SolidBrush p = new SolidBrush(Color.FromArgb(100,Color.Black))) {
+			e.Graphics.FillRectangle(p, new Rectangle(0, 0, this.Width, this.Height));
+		}
 	}
 }
 

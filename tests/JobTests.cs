@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Net;
@@ -232,6 +233,23 @@ public class JobTests
             Pump();
             Assert.Equal("5500", Get<TextBox>(link, "port_TextBox").Text);
             Assert.Equal("239.1.1.1", Get<TextBox>(link, "multicastAdr_TextBox").Text);
+        }
+        // Nine arguments name no multicast group: the program starts with the window that asks.
+        string exe = typeof(MapForm).Assembly.Location;
+        using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" 5500 HOME 127.0.0.1 5501 a b c d HOME") { UseShellExecute = false }))
+        {
+            string routes = Path.Combine(folder, "MFDGPS", "Routes.db3");
+            DateTime until = DateTime.Now.AddSeconds(30);
+            while (!File.Exists(routes) && !program.HasExited && DateTime.Now < until)
+            {
+                Pump(100);
+            }
+            bool started = File.Exists(routes);
+            if (!program.HasExited)
+            {
+                program.Kill();
+            }
+            Assert.True(started);
         }
     }
 
