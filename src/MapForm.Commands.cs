@@ -86,7 +86,7 @@ public sealed partial class MapForm : Form
                             {
                                 HasProjectFile = true;
                                 RotateView(HomeLatitude, HomeLongitude, 0d, true);
-                                DrawFrame(HomeLatitude, HomeLongitude, MaxPitchDegrees, true, false);
+                                DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
                             }
                         }
                     }
@@ -114,14 +114,14 @@ public sealed partial class MapForm : Form
                         if (HasProjectFile)
                         {
                             HasProjectFile = false;
-                            RotateView(HomeLatitude, HomeLongitude, MaxPitchDegrees, true);
+                            RotateView(HomeLatitude, HomeLongitude, Heading, true);
                             PitchLabel.Text = CallerCheck.az(968692435);
                         }
                         else
                         {
                             HasProjectFile = true;
                             RotateView(HomeLatitude, HomeLongitude, 0d, true);
-                            DrawFrame(HomeLatitude, HomeLongitude, MaxPitchDegrees, true, false);
+                            DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
                             PitchLabel.Text = CallerCheck.az(968692428);
                         }
                         // The chosen state is persisted as "True"/"False" through bool.ToString.
@@ -892,14 +892,14 @@ public sealed partial class MapForm : Form
     {
         // The target is stored first and the home position becomes the start. The report text is
         // cleared before ShowTarget reads it.
-        ZoomLevel = latitude;
-        MinZoom = longitude;
-        TitleSuffix = name;
-        MaxZoom = HomeLatitude;
-        RotationAngle = HomeLongitude;
-        ReportText = string.Empty;
-        ComputeAndShowPace(ReportText, TitleSuffix, MaxZoom, RotationAngle, ZoomLevel, MinZoom, ScaleFactor);
-        DrawSegment(MaxZoom, RotationAngle, ZoomLevel, MinZoom);
+        TargetLatitude = latitude;
+        TargetLongitude = longitude;
+        TargetName = name;
+        LegStartLatitude = HomeLatitude;
+        LegStartLongitude = HomeLongitude;
+        LegStartName = string.Empty;
+        ComputeAndShowPace(LegStartName, TargetName, LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude, GroundSpeed);
+        DrawSegment(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude);
         // Marking a selection enables the map view's clear and underline commands.
         HasSelection = true;
         SetActiveView(CallerCheck.az(968690489));

@@ -65,7 +65,7 @@ public sealed partial class MapForm : Form
             RefreshTimer.Stop();
             HasProjectFile = true;
             RotateView(HomeLatitude, HomeLongitude, 0, true);
-            DrawFrame(HomeLatitude, HomeLongitude, MaxPitchDegrees, true, false);
+            DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
         }
         // The line goes on the overlay layer BaseLayer, so this throws if that layer is absent.
         TGIS_Shape shape = ((TGIS_LayerVector)(MapViewer.Get(BaseLayer.Name))).CreateShape(TGIS_ShapeType.Arc);
@@ -80,7 +80,7 @@ public sealed partial class MapForm : Form
         if (paused == true)
         {
             HasProjectFile = false;
-            RotateView(HomeLatitude, HomeLongitude, MaxPitchDegrees, true);
+            RotateView(HomeLatitude, HomeLongitude, Heading, true);
             RefreshTimer.Start();
         }
         MapViewer.Update();
@@ -146,9 +146,8 @@ public sealed partial class MapForm : Form
             {
                 command.Dispose();
             }
-            // The query is rerun to read the first two rows: row one fills MaxZoom, RotationAngle
-            // and ReportText, row two fills the target and the target line is drawn from row one
-            // to row two.
+            // The query is rerun to read the first two rows: row one fills the leg's start, row two
+            // fills the target and the target line is drawn from row one to row two.
             if (showRoute == true)
             {
                 rowCount = 0;
@@ -164,18 +163,18 @@ public sealed partial class MapForm : Form
                             rowCount++;
                             if (rowCount > 1)
                             {
-                                ZoomLevel = Convert.ToDouble(routeReader["lat"].ToString());
-                                MinZoom = Convert.ToDouble(routeReader["lng"].ToString());
-                                TitleSuffix = routeReader["n"].ToString();
+                                TargetLatitude = Convert.ToDouble(routeReader["lat"].ToString());
+                                TargetLongitude = Convert.ToDouble(routeReader["lng"].ToString());
+                                TargetName = routeReader["n"].ToString();
                                 if (rowCount == 2)
                                 {
-                                    ComputeAndShowPace(ReportText, TitleSuffix, MaxZoom, RotationAngle, ZoomLevel, MinZoom, ScaleFactor);
+                                    ComputeAndShowPace(LegStartName, TargetName, LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude, GroundSpeed);
                                     return;
                                 }
                             }
-                            MaxZoom = Convert.ToDouble(routeReader["lat"].ToString());
-                            RotationAngle = Convert.ToDouble(routeReader["lng"].ToString());
-                            ReportText = routeReader["n"].ToString();
+                            LegStartLatitude = Convert.ToDouble(routeReader["lat"].ToString());
+                            LegStartLongitude = Convert.ToDouble(routeReader["lng"].ToString());
+                            LegStartName = routeReader["n"].ToString();
                         }
                         // With fewer than two rows no target line is drawn and the stored values
                         // keep only what was read.
@@ -226,9 +225,9 @@ public sealed partial class MapForm : Form
                         // ignored.
                         if (rowCount == 1)
                         {
-                            ZoomLevel = Convert.ToDouble(reader["lat"].ToString());
-                            MinZoom = Convert.ToDouble(reader["lng"].ToString());
-                            TitleSuffix = reader["n"].ToString();
+                            TargetLatitude = Convert.ToDouble(reader["lat"].ToString());
+                            TargetLongitude = Convert.ToDouble(reader["lng"].ToString());
+                            TargetName = reader["n"].ToString();
 
                             found = true;
                         }
@@ -281,10 +280,10 @@ public sealed partial class MapForm : Form
             shape = BaseLayer.FindNext();
         }
         MapViewer.Unlock();
-        ZoomLevel = 0;
-        MinZoom = 0;
-        ReportText = string.Empty;
-        TitleSuffix = string.Empty;
+        TargetLatitude = 0;
+        TargetLongitude = 0;
+        LegStartName = string.Empty;
+        TargetName = string.Empty;
         HasSelection = false;
         IsClosing = false;
         SearchText = string.Empty;
@@ -300,7 +299,7 @@ public sealed partial class MapForm : Form
         {
             // Example: home latitude 47.3 rounds to 47, so the window spans 45 to 49 and a rebuild
             // triggers once latitude reaches 48 or drops to 46.
-            if (HomeLatitude + 1 >= NorthLimit || HomeLatitude - 1 <= SouthLimit || HomeLongitude + 1 >= WestLimit || HomeLongitude - 1 <= EastLimit)
+            if (HomeLatitude + 1 >= NorthLimit || HomeLatitude - 1 <= SouthLimit || HomeLongitude + 1 >= EastLimit || HomeLongitude - 1 <= WestLimit)
             {
                 force = true;
             }
@@ -314,10 +313,8 @@ public sealed partial class MapForm : Form
             // matching the ±2 ranges the loaders query.
             NorthLimit = System.Math.Round(HomeLatitude) + 2;
             SouthLimit = System.Math.Round(HomeLatitude) - 2;
-            // WestLimit holds the larger longitude and EastLimit the smaller, so the edge test
-            // compares them in that orientation; swapping either side breaks the trigger.
-            WestLimit = System.Math.Round(HomeLongitude) + 2;
-            EastLimit = System.Math.Round(HomeLongitude) - 2;
+            EastLimit = System.Math.Round(HomeLongitude) + 2;
+            WestLimit = System.Math.Round(HomeLongitude) - 2;
 
             // Each layer is removed from the viewer by name before its field is nulled and
             // recreated, so a name used by Delete must match the Name given when the layer was
@@ -536,7 +533,7 @@ public sealed partial class MapForm : Form
             // that held them was deleted above.
             if (HasSelection == true)
             {
-                DrawSegment(MaxZoom, RotationAngle, ZoomLevel, MinZoom);
+                DrawSegment(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude);
             }
             if (IsClosing == true)
             {
@@ -557,43 +554,43 @@ public sealed partial class MapForm : Form
         // other level keeps the previous value but is still stored as DisplayMode.
         if (level == 0)
         {
-            RefreshIntervalSeconds = 0.096;
+            ViewerZoom = 0.096;
         }
         else if (level == 1)
         {
-            RefreshIntervalSeconds = 0.048;
+            ViewerZoom = 0.048;
         }
         else if (level == 2)
         {
-            RefreshIntervalSeconds = 0.024;
+            ViewerZoom = 0.024;
         }
         else if (level == 3)
         {
-            RefreshIntervalSeconds = 0.012;
+            ViewerZoom = 0.012;
         }
         else if (level == 4)
         {
-            RefreshIntervalSeconds = 0.006;
+            ViewerZoom = 0.006;
         }
         else if (level == 5)
         {
-            RefreshIntervalSeconds = 0.003;
+            ViewerZoom = 0.003;
         }
         else if (level == 6)
         {
-            RefreshIntervalSeconds = 0.0015;
+            ViewerZoom = 0.0015;
         }
         DisplayMode = level;
-        SetViewerZoom(RefreshIntervalSeconds);
+        SetViewerZoom(ViewerZoom);
         SetLayerActive(DisplayMode + 1);
-        OffsetY = MapViewer.VisibleExtent.XMin;
-        PitchAngle = MapViewer.VisibleExtent.XMax;
-        TiltAngle = MapViewer.VisibleExtent.YMin;
-        SpeedValue = MapViewer.VisibleExtent.YMax;
+        VisibleXMin = MapViewer.VisibleExtent.XMin;
+        VisibleXMax = MapViewer.VisibleExtent.XMax;
+        VisibleYMin = MapViewer.VisibleExtent.YMin;
+        VisibleYMax = MapViewer.VisibleExtent.YMax;
         // The steps are one tenth of the visible width and height after the zoom is applied, so
         // they must be read after SetViewerZoom.
-        PanStep = ((PitchAngle - OffsetY) * 0.1);
-        ZoomStep = ((SpeedValue - TiltAngle) * 0.1);
+        RecentreStepX = ((VisibleXMax - VisibleXMin) * 0.1);
+        RecentreStepY = ((VisibleYMax - VisibleYMin) * 0.1);
     }
 
     private bool IsPointOutsideView(double latitude, double longitude)
@@ -601,27 +598,25 @@ public sealed partial class MapForm : Form
         double distanceY = 0;
         double distanceX = 0;
         TGIS_Point point = ConvertToViewerPoint(longitude, latitude);
-        // ViewCenterX stores the Y coordinate and ViewCenterY the X coordinate, as assigned in
-        // DrawFrame, so Y is compared with ViewCenterX here.
-        if (point.Y > ViewCenterX)
+        if (point.Y > ViewCenterY)
         {
-            distanceY = point.Y - ViewCenterX;
+            distanceY = point.Y - ViewCenterY;
         }
         else
         {
-            distanceY = ViewCenterX - point.Y;
+            distanceY = ViewCenterY - point.Y;
         }
-        if (point.X > ViewCenterY)
+        if (point.X > ViewCenterX)
         {
-            distanceX = point.X - ViewCenterY;
+            distanceX = point.X - ViewCenterX;
         }
         else
         {
-            distanceX = ViewCenterY - point.X;
+            distanceX = ViewCenterX - point.X;
         }
         // A point counts as outside once it is a tenth of the visible extent from the stored
-        // centre on either axis; PanStep and ZoomStep are set in SetZoomLevel.
-        if (distanceY >= ZoomStep || distanceX >= PanStep)
+        // centre on either axis; RecentreStepX and RecentreStepY are set in SetZoomLevel.
+        if (distanceY >= RecentreStepY || distanceX >= RecentreStepX)
         {
             return true;
         }
@@ -654,7 +649,7 @@ public sealed partial class MapForm : Form
         MapViewer.Lock();
         // Headings within five degrees of the last applied heading keep the current view rotation
         // and only turn the marker, which avoids rotating the whole map on small changes.
-        double difference = CursorX - heading;
+        double difference = ViewHeading - heading;
         if (difference < 0)
         {
             difference = difference * -1;
@@ -663,7 +658,7 @@ public sealed partial class MapForm : Form
         // and then the view is rotated by the new heading converted to radians and negated.
         if (difference > 5 || force == true)
         {
-            SetViewerRotation(0, TargetLatitude, TargetLongitude);
+            SetViewerRotation(0, CenterLatitude, CenterLongitude);
             if (IsPointOutsideView(latitude, longitude) == true)
             {
                 DrawFrame(latitude, longitude, 0, true, false);
@@ -672,14 +667,14 @@ public sealed partial class MapForm : Form
             {
                 SetMarkerRotation(latitude, longitude, 0, true);
             }
-            SetViewerRotation(heading * -1 * 0.017453292519943295, TargetLatitude, TargetLongitude);
-            CursorX = heading;
+            SetViewerRotation(heading * -1 * 0.017453292519943295, CenterLatitude, CenterLongitude);
+            ViewHeading = heading;
         }
         else
         {
             // The marker angle is the heading relative to the current view rotation, wrapped into
-            // range. Example: heading 3 with CursorX 358 gives delta -355, so the angle is 5.
-            delta = 0.0 + (heading - CursorX);
+            // range. Example: heading 3 with ViewHeading 358 gives delta -355, so the angle is 5.
+            delta = 0.0 + (heading - ViewHeading);
             if (delta >= 360)
             {
                 angle = delta - 360;
@@ -695,7 +690,7 @@ public sealed partial class MapForm : Form
 
             // Rotation is cleared before placing the marker so the position test and marker
             // placement work in unrotated viewer coordinates, and is then restored.
-            SetViewerRotation(0, TargetLatitude, TargetLongitude);
+            SetViewerRotation(0, CenterLatitude, CenterLongitude);
             if (IsPointOutsideView(latitude, longitude) == true)
             {
                 DrawFrame(latitude, longitude, angle, true, false);
@@ -704,7 +699,7 @@ public sealed partial class MapForm : Form
             {
                 SetMarkerRotation(latitude, longitude, angle, true);
             }
-            SetViewerRotation(CursorX * -1 * 0.017453292519943295, TargetLatitude, TargetLongitude);
+            SetViewerRotation(ViewHeading * -1 * 0.017453292519943295, CenterLatitude, CenterLongitude);
         }
         MapViewer.Unlock();
     }
@@ -713,8 +708,8 @@ public sealed partial class MapForm : Form
     {
         if (updateCenter == true)
         {
-            ViewCenterY = MapViewer.Center.X;
-            ViewCenterX = MapViewer.Center.Y;
+            ViewCenterX = MapViewer.Center.X;
+            ViewCenterY = MapViewer.Center.Y;
         }
         UpdateVisibleLayers(forceLayers);
         SetViewerCenter(latitude, longitude);
@@ -753,10 +748,10 @@ public sealed partial class MapForm : Form
     {
         if (IsMapVisible == false && ShowLabels == true && ShowTracks == true)
         {
-            DrawAtHeading(HomeLatitude, HomeLongitude, MaxPitchDegrees);
-            if (ZoomLevel != 0)
+            DrawAtHeading(HomeLatitude, HomeLongitude, Heading);
+            if (TargetLatitude != 0)
             {
-                ComputeAndShowPace(ReportText, TitleSuffix, HomeLatitude, HomeLongitude, ZoomLevel, MinZoom, ScaleFactor);
+                ComputeAndShowPace(LegStartName, TargetName, HomeLatitude, HomeLongitude, TargetLatitude, TargetLongitude, GroundSpeed);
             }
         }
     }
@@ -768,7 +763,7 @@ public sealed partial class MapForm : Form
         RefreshTimer.Stop();
         HasProjectFile = true;
         RotateView(HomeLatitude, HomeLongitude, 0, true);
-        DrawFrame(HomeLatitude, HomeLongitude, MaxPitchDegrees, true, false);
+        DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
 
         PitchLabel.Text = "ag";
         OptionsForm dialog = new OptionsForm();

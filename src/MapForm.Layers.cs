@@ -87,9 +87,9 @@ IsMapVisible=true;
 LoadUserLayer(IniSectionName);
 IniKeyName=IniSectionName;
 this.LoadLayerFiles(LayerList);
-this.DrawFrame(HomeLatitude,HomeLongitude,MaxPitchDegrees,false,true);
+this.DrawFrame(HomeLatitude,HomeLongitude,Heading,false,true);
 // The rotation and pitch label are set only when there is no project file.
-if(!HasProjectFile){this.RotateView(HomeLatitude,HomeLongitude,MaxPitchDegrees,true);
+if(!HasProjectFile){this.RotateView(HomeLatitude,HomeLongitude,Heading,true);
 PitchLabel.Text=CallerCheck.az(968692435);}
 IsMapVisible=false;
 SetZoomLevel(DisplayMode);

@@ -575,23 +575,22 @@ public sealed partial class MapForm
         {
             if (IsClosing)
             {
-                // Arrival test: once the remaining distance is within LastMouseY, the leg number
-                // in NoteText moves on by one. Then the next leg is looked up for this route.
+                // Arrival test: once the remaining distance is within ArrivalDistance, the leg
+                // number in NoteText moves on by one. Then the next leg is looked up for this route.
                 // NoteText must hold an integer or int.Parse throws. The advanced number is kept
                 // even if no next leg is found.
-                if (iMetricResult <= (decimal)LastMouseY)
+                if (iMetricResult <= (decimal)ArrivalDistance)
                 {
                     int NUM_ITI = int.Parse(NoteText) + 1;
                     NoteText = NUM_ITI.ToString();
                     if (FindMatchingRecord(SearchText, NoteText))
                     {
-                        MaxZoom = _var2LatValue;
-                        RotationAngle = _var2LongValue;
-                        ReportText = lblMyPlace;
+                        LegStartLatitude = _var2LatValue;
+                        LegStartLongitude = _var2LongValue;
+                        LegStartName = lblMyPlace;
                         // After advancing, the distance is measured from the point just reached
-                        // (_var2) to the point held in ZoomLevel and MinZoom, not from the current
-                        // position.
-                        iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(MaxZoom, RotationAngle, ZoomLevel, MinZoom, IniFileName), 1));
+                        // (_var2) to the new target, not from the current position.
+                        iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude, IniFileName), 1));
 
                         if (IniFileName == RadianApplication.Distance.Nauticalmile)
                         {
@@ -605,8 +604,8 @@ public sealed partial class MapForm
                             SpeedMetric = SPEED_VALUE * 1.852;
                             StandardResult = Math.Round(Convert.ToDecimal(Convert.ToDouble(iMetricResult) / SpeedMetric) * 60, 1);
                         }
-                        TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(MaxZoom, RotationAngle, ZoomLevel, MinZoom)));
-                        ShowResultLabels(ReportText, TitleSuffix, iMetricResult, TotalRoute_Dist, StandardResult);
+                        TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude)));
+                        ShowResultLabels(LegStartName, TargetName, iMetricResult, TotalRoute_Dist, StandardResult);
 
                         if (IsDirty)
                         {
@@ -627,7 +626,7 @@ public sealed partial class MapForm
                     ExportPanel.Visible = false;
                     ExecuteStandard = true;
                 }
-                else if (iMetricResult <= (decimal)InitialZoomRatio)
+                else if (iMetricResult <= (decimal)ApproachDistance)
                 {
                     ReportTitleBox.Text = MoreDest + lblMyPlace;
                     ExportPanel.Visible = true;
@@ -637,7 +636,7 @@ public sealed partial class MapForm
             {
                 // With a selection but no leg sequence, arrival clears the session instead of
                 // advancing.
-                if (iMetricResult <= (decimal)LastMouseY)
+                if (iMetricResult <= (decimal)ArrivalDistance)
                 {
                     ExportPanel.Visible = false;
                     ClearSession();
@@ -648,7 +647,7 @@ public sealed partial class MapForm
                     }
                     ExecuteStandard = true;
                 }
-                else if (iMetricResult <= (decimal)InitialZoomRatio)
+                else if (iMetricResult <= (decimal)ApproachDistance)
                 {
                     ReportTitleBox.Text = MoreDest + lblMyPlace;
                     ExportPanel.Visible = true;
@@ -1067,12 +1066,12 @@ public sealed partial class MapForm
 
     public double GetTargetRatio()
     {
-        return MaxPitchDegrees;
+        return Heading;
     }
 
     public void SetTargetRatio(double value)
     {
-        MaxPitchDegrees = value;
+        Heading = value;
     }
 
     public double GetMaxValue()
@@ -1087,12 +1086,12 @@ public sealed partial class MapForm
 
     public double GetMinValue()
     {
-        return ScaleFactor;
+        return GroundSpeed;
     }
 
     public void SetMinValue(double value)
     {
-        ScaleFactor = value;
+        GroundSpeed = value;
     }
 
     public bool IsElementVisible()

@@ -55,7 +55,7 @@ public sealed partial class MapForm
     private string DefaultTitle = "Arial";
     private bool HasProjectFile, IsDragging = true, EnableDebugLog, EnableTraceOutput;
     private int PollIntervalMs = 1000;
-    private double InitialZoomRatio = 1.5, LastMouseY = 0.5, PlaybackRate = 1;
+    private double ApproachDistance = 1.5, ArrivalDistance = 0.5, WindowZoom = 1;
     private readonly ArrayList LayerList = new ArrayList();
     private readonly ArrayList PendingList = new ArrayList();
 
@@ -80,14 +80,14 @@ public sealed partial class MapForm
     private readonly bool AutoStart = true;
 
     // Position from the simulator, the target, and the view.
-    private double HomeLatitude, HomeLongitude, HomeHeading, MaxPitchDegrees, OffsetX, ScaleFactor;
-    private double ZoomLevel, MinZoom, MaxZoom, RotationAngle;
-    private double NorthLimit, SouthLimit, WestLimit, EastLimit;
-    private double RefreshIntervalSeconds, OffsetY, PitchAngle, TiltAngle, SpeedValue, PanStep, ZoomStep;
-    private double ViewCenterX, ViewCenterY, CursorX, StartLatitude, StartLongitude, TargetLatitude, TargetLongitude;
+    private double HomeLatitude, HomeLongitude, HomeHeading, Heading, OffsetX, GroundSpeed;
+    private double TargetLatitude, TargetLongitude, LegStartLatitude, LegStartLongitude;
+    private double NorthLimit, SouthLimit, EastLimit, WestLimit;
+    private double ViewerZoom, VisibleXMin, VisibleXMax, VisibleYMin, VisibleYMax, RecentreStepX, RecentreStepY;
+    private double ViewCenterX, ViewCenterY, ViewHeading, StartLatitude, StartLongitude, CenterLatitude, CenterLongitude;
 
     private string BackupFolder = string.Empty, SearchText = string.Empty, NoteText = string.Empty, ActiveMode = string.Empty;
-    private string DisplayText = string.Empty, StatusText = string.Empty, ReportText = string.Empty, TitleSuffix = string.Empty;
+    private string DisplayText = string.Empty, StatusText = string.Empty, LegStartName = string.Empty, TargetName = string.Empty;
     private string RouteText = string.Empty, SourceUrl = string.Empty;
     private int RowCount, SelectedRow, ColumnCount, PageIndex;
 

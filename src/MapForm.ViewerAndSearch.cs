@@ -105,8 +105,8 @@ public sealed partial class MapForm : System.Windows.Forms.Form
             // The view is centred before the target is stored and the viewer repaints. A repaint
             // therefore always sees the new centre.
             MapViewer.Center = ConvertToViewerPoint(y, x);
-            TargetLatitude = x;
-            TargetLongitude = y;
+            CenterLatitude = x;
+            CenterLongitude = y;
             MapViewer.Update();
         }
     }

@@ -168,10 +168,10 @@ public sealed partial class MapForm : Form
         value = ReadIniValue(options, CallerCheck.az(968691226), IniPath);
         // double.Parse uses the current culture, so a value written as "1.5" can fail or misread
         // where the decimal separator is a comma.
-        InitialZoomRatio = value != null ? double.Parse(value) : 1.5;
+        ApproachDistance = value != null ? double.Parse(value) : 1.5;
 
         value = ReadIniValue(options, CallerCheck.az(968691251), IniPath);
-        LastMouseY = value != null ? double.Parse(value) : 0.5;
+        ArrivalDistance = value != null ? double.Parse(value) : 0.5;
 
         value = ReadIniValue(style, CallerCheck.az(968691616), IniPath);
         IniSectionName = value != null ? value : noProject;

@@ -365,14 +365,14 @@ public sealed partial class MapForm : Form
 			// / 4 = 0.03, the same step as the + and - keys; scrolling down gives a negative delta
 			// and shrinks the window.
 			double delta = (double)e.Delta / 1000.0 / 4.0;
-			// PlaybackRate is the zoom factor here; a notch that would drive it to zero or below
+			// WindowZoom is the window's zoom factor; a notch that would drive it to zero or below
 			// is not taken, since ApplyZoom needs a positive size.
-			if (this.PlaybackRate + delta <= 0.0)
+			if (this.WindowZoom + delta <= 0.0)
 			{
 				return;
 			}
-			this.PlaybackRate += delta;
-			this.ApplyZoom(this.PlaybackRate);
+			this.WindowZoom += delta;
+			this.ApplyZoom(this.WindowZoom);
 			this.SaveViewState();
 		}
 	}
@@ -398,16 +398,16 @@ public sealed partial class MapForm : Form
 		if (e.KeyCode == Keys.Add)
 		{
 			step = 0.03;
-			this.PlaybackRate += step;
-			this.ApplyZoom(this.PlaybackRate);
+			this.WindowZoom += step;
+			this.ApplyZoom(this.WindowZoom);
 			this.SaveViewState();
 			return;
 		}
-		if (e.KeyCode == Keys.Subtract && this.PlaybackRate > 0.03)
+		if (e.KeyCode == Keys.Subtract && this.WindowZoom > 0.03)
 		{
 			step = -0.03;
-			this.PlaybackRate += step;
-			this.ApplyZoom(this.PlaybackRate);
+			this.WindowZoom += step;
+			this.ApplyZoom(this.WindowZoom);
 			this.SaveViewState();
 		}
 	}
@@ -474,7 +474,7 @@ public sealed partial class MapForm : Form
 		// The zoom is written with the current culture's number format, and RestoreViewState
 		// parses it with the current culture too, so the file reads back only under a matching
 		// decimal separator.
-		this.WriteIniValue(CallerCheck.az(968695621), CallerCheck.az(968695630), this.PlaybackRate.ToString(), this.IniPath);
+		this.WriteIniValue(CallerCheck.az(968695621), CallerCheck.az(968695630), this.WindowZoom.ToString(), this.IniPath);
 	}
 
 	private void SaveFlags()
@@ -527,11 +527,11 @@ public sealed partial class MapForm : Form
 			this.CloseMenuItem.Checked = this.IsConnected;
 			if (this.ReadIniValue(CallerCheck.az(968695621), CallerCheck.az(968695630), this.IniPath) != null)
 			{
-				this.PlaybackRate = double.Parse(this.ReadIniValue(CallerCheck.az(968695621), CallerCheck.az(968695630), this.IniPath));
+				this.WindowZoom = double.Parse(this.ReadIniValue(CallerCheck.az(968695621), CallerCheck.az(968695630), this.IniPath));
 			}
 		}
 		// ApplyZoom runs whether or not a state was found, so the layout always matches
-		// PlaybackRate after restoring.
-		this.ApplyZoom(this.PlaybackRate);
+		// WindowZoom after restoring.
+		this.ApplyZoom(this.WindowZoom);
 	}
 }

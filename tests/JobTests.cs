@@ -127,7 +127,7 @@ public class JobTests
             Press(map, 968692781);
             Press(map, 968693099);
             Assert.True(Get<bool>(map, "IsClosing"));
-            Assert.Equal("NDBA", Get<string>(map, "TitleSuffix"));
+            Assert.Equal("NDBA", Get<string>(map, "TargetName"));
             Press(map, 968692781);
             Press(map, 968692994);
             Assert.False(Get<bool>(map, "IsClosing"));
@@ -176,7 +176,7 @@ public class JobTests
                 Call(map, "OnKeyZoom", map, new KeyEventArgs(Keys.Subtract));
             }
             Call(map, "OnMapMouseWheel", map, new MouseEventArgs(MouseButtons.None, 0, 1, 1, -120));
-            Assert.InRange(Get<double>(map, "PlaybackRate"), 0.001, 0.03);
+            Assert.InRange(Get<double>(map, "WindowZoom"), 0.001, 0.03);
         }
     }
 

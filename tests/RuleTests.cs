@@ -55,7 +55,7 @@ public class RuleTests
             Set(map, "NoteText", "1");
             Call(map, "ComputeAndShowPace", "A", "B", 0.0, 0.999, 0.0, 1.0, 100.0);
             Assert.Equal("2", Get<string>(map, "NoteText"));
-            Assert.Equal("B", Get<string>(map, "TitleSuffix"));
+            Assert.Equal("B", Get<string>(map, "TargetName"));
             Assert.True(Get<bool>(map, "IsClosing"));
             Call(map, "ComputeAndShowPace", "A", "B", 0.0, 0.999, 0.0, 1.0, 100.0);
             Assert.False(Get<bool>(map, "IsClosing"));
