@@ -27,7 +27,7 @@ public sealed partial class MapForm : Form
         }
         // Every command is ignored unless both flags are set. No view is handled and the map is
         // not updated.
-        if (ShowLabels && ShowTracks)
+        if (LayersOn && PowerOn)
         {
             if (view == CallerCheck.az(968690489))
             {
@@ -59,8 +59,8 @@ public sealed partial class MapForm : Form
                 }
                 else if (IsPressed(button, key, 968692869, 968694820))
                 {
-                    // The label layer can't be toggled while the section name equals this value.
-                    if (IniSectionName != CallerCheck.az(968691580))
+                    // The label layer can't be toggled while no user layer is named.
+                    if (UserLayerName != CallerCheck.az(968691580))
                     {
                         // Item index 1 of the viewer is the layer being toggled. The "as" cast
                         // yields null when that item is not a TGIS_LayerAbstract, and then nothing
@@ -75,16 +75,16 @@ public sealed partial class MapForm : Form
                         // active.
                         if (!IsLabelVisible)
                         {
-                            PitchLabel.Text = HasProjectFile ? CallerCheck.az(968692428) : CallerCheck.az(968692435);
+                            PitchLabel.Text = NorthUp ? CallerCheck.az(968692428) : CallerCheck.az(968692435);
                         }
                         else
                         {
                             PitchLabel.Text = string.Empty;
-                            // Showing labels while the flat/pitched flag is false forces it to
-                            // true and redraws the frame at the home position.
-                            if (!HasProjectFile)
+                            // Showing labels while the map is track up turns it north up and
+                            // redraws the frame at the home position.
+                            if (!NorthUp)
                             {
-                                HasProjectFile = true;
+                                NorthUp = true;
                                 RotateView(HomeLatitude, HomeLongitude, 0d, true);
                                 DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
                             }
@@ -95,37 +95,37 @@ public sealed partial class MapForm : Form
                 {
                     // The underline toggle works only while a route is loaded or a target is
                     // selected.
-                    if (IsClosing || HasSelection)
+                    if (RouteActive || HasSelection)
                     {
-                        IsDirty = !IsDirty;
-                        NoteLabel.Font.Underline = IsDirty ? FontStyleMode.True : FontStyleMode.False;
+                        SendingBearing = !SendingBearing;
+                        NoteLabel.Font.Underline = SendingBearing ? FontStyleMode.True : FontStyleMode.False;
                     }
                 }
                 else if (IsPressed(button, key, 968692837, 968695260))
                 {
-                    // Switching the view state is allowed only when labels are hidden or the
-                    // section name equals this value.
-                    if (IniSectionName == CallerCheck.az(968691580) || !IsLabelVisible)
+                    // Switching the view state is allowed only when labels are hidden or no
+                    // user layer is named.
+                    if (UserLayerName == CallerCheck.az(968691580) || !IsLabelVisible)
                     {
                         // The refresh timer is stopped while the view is rotated and redrawn, and
                         // restarted only after the new state is saved. This keeps a tick from
                         // drawing a half-switched view.
                         RefreshTimer.Stop();
-                        if (HasProjectFile)
+                        if (NorthUp)
                         {
-                            HasProjectFile = false;
+                            NorthUp = false;
                             RotateView(HomeLatitude, HomeLongitude, Heading, true);
                             PitchLabel.Text = CallerCheck.az(968692435);
                         }
                         else
                         {
-                            HasProjectFile = true;
+                            NorthUp = true;
                             RotateView(HomeLatitude, HomeLongitude, 0d, true);
                             DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
                             PitchLabel.Text = CallerCheck.az(968692428);
                         }
                         // The chosen state is persisted as "True"/"False" through bool.ToString.
-                        WriteIniValue(CallerCheck.az(968690489), CallerCheck.az(968691697), HasProjectFile.ToString(), IniPath);
+                        WriteIniValue(CallerCheck.az(968690489), CallerCheck.az(968691697), NorthUp.ToString(), IniPath);
                         RefreshTimer.Start();
                     }
                 }
@@ -251,9 +251,9 @@ public sealed partial class MapForm : Form
                     {
                         ClearSession();
                         DescriptionLabel.Text = string.Empty;
-                        if (IsDirty)
+                        if (SendingBearing)
                         {
-                            IsDirty = false;
+                            SendingBearing = false;
                             NoteLabel.Font.Underline = FontStyleMode.False;
                         }
                         NoteLabel.Text = string.Empty;
@@ -410,12 +410,11 @@ public sealed partial class MapForm : Form
             {
                 int row = 0;
                 int lastRow = 0;
-                // SelectedRow serves as the route count here. With zero routes, row and lastRow
-                // stay 0, so the up/down moves do nothing.
-                if (SelectedRow > 0)
+                // With zero routes, row and lastRow stay 0, so the up/down moves do nothing.
+                if (RouteCount > 0)
                 {
                     row = SettingsGrid.CurrentRow.Index;
-                    lastRow = SelectedRow - 1;
+                    lastRow = RouteCount - 1;
                 }
                 if (IsPressed(button, key, 968692861, 968695266))
                 {
@@ -435,7 +434,7 @@ public sealed partial class MapForm : Form
                 }
                 else if (IsPressed(button, key, 968693236, 968695211))
                 {
-                    if (SelectedRow > 0)
+                    if (RouteCount > 0)
                     {
                         // The route is deleted by the name in column 0 of the current row.
                         DeleteEntries(SettingsGrid.Rows[row].Cells[0].Value.ToString());
@@ -443,18 +442,18 @@ public sealed partial class MapForm : Form
                 }
                 else if (IsPressed(button, key, 968693135, 968695224))
                 {
-                    // The new route is assumed to be the last row. SelectedRow must be at least 1
+                    // The new route is assumed to be the last row. RouteCount must be at least 1
                     // after CreateEntry, otherwise index -1 is used.
                     AddNumberedEntry();
-                    SettingsGrid.CurrentCell = SettingsGrid.Rows[SelectedRow - 1].Cells[0];
-                    SourceUrl = SettingsGrid.Rows[SettingsGrid.CurrentRow.Index].Cells[0].Value.ToString();
+                    SettingsGrid.CurrentCell = SettingsGrid.Rows[RouteCount - 1].Cells[0];
+                    OpenRoute = SettingsGrid.Rows[SettingsGrid.CurrentRow.Index].Cells[0].Value.ToString();
                     SetActiveView(CallerCheck.az(968692613));
                 }
                 else if (IsPressed(button, key, 968693158, 968695113))
                 {
-                    if (SelectedRow > 0)
+                    if (RouteCount > 0)
                     {
-                        SourceUrl = SettingsGrid.Rows[row].Cells[0].Value.ToString();
+                        OpenRoute = SettingsGrid.Rows[row].Cells[0].Value.ToString();
                         SetActiveView(CallerCheck.az(968692613));
                     }
                 }
@@ -476,33 +475,33 @@ public sealed partial class MapForm : Form
                 }
                 else if (IsPressed(button, key, 968693099, 968695164))
                 {
-                    // Only one route can be loaded at a time. IsClosing marks that a route is
-                    // loaded, and SearchText keeps its name for UpdateRouteLabels.
-                    if (SelectedRow > 0 && !IsClosing)
+                    // Only one route can be loaded at a time. RouteActive marks that a route is
+                    // loaded, and ActiveRoute keeps its name for UpdateRouteLabels.
+                    if (RouteCount > 0 && !RouteActive)
                     {
                         ClearSession();
                         LoadSegments(SettingsGrid.Rows[row].Cells[0].Value.ToString(), true);
-                        SearchText = SettingsGrid.Rows[row].Cells[0].Value.ToString();
-                        NoteText = CallerCheck.az(968690678);
-                        IsClosing = true;
+                        ActiveRoute = SettingsGrid.Rows[row].Cells[0].Value.ToString();
+                        ActiveLeg = CallerCheck.az(968690678);
+                        RouteActive = true;
                         SetActiveView(CallerCheck.az(968690489));
                     }
                 }
-                else if (IsPressed(button, key, 968692994, 968695053) && IsClosing)
+                else if (IsPressed(button, key, 968692994, 968695053) && RouteActive)
                 {
-                    if (IsDirty)
+                    if (SendingBearing)
                     {
-                        IsDirty = false;
+                        SendingBearing = false;
                         NoteLabel.Font.Underline = FontStyleMode.False;
                     }
                     NoteLabel.Text = string.Empty;
                     ClearSession();
                     ModeLabel.Text = CallerCheck.az(968692690);
                     MessageLabel.Text = string.Empty;
-                    IsClosing = false;
-                    SearchText = string.Empty;
-                    NoteText = string.Empty;
-                    // IsClosing is now false, so this always restores the action texts for the
+                    RouteActive = false;
+                    ActiveRoute = string.Empty;
+                    ActiveLeg = string.Empty;
+                    // RouteActive is now false, so this always restores the action texts for the
                     // current row.
                     UpdateRouteLabels(row);
                 }
@@ -511,22 +510,22 @@ public sealed partial class MapForm : Form
             {
                 int row = 0;
                 int lastRow = 0;
-                // ColumnCount is used as the row count of the history grid. With zero rows,
+                // PlaceCount is used as the row count of the history grid. With zero rows,
                 // navigation and opening are skipped.
-                if (ColumnCount > 0)
+                if (PlaceCount > 0)
                 {
                     row = HistoryGrid.CurrentRow.Index;
-                    lastRow = ColumnCount - 1;
+                    lastRow = PlaceCount - 1;
                 }
                 if (IsPressed(button, key, 968692781, 968695174))
                 {
-                    SaveSplitTimes(SourceUrl);
-                    SourceUrl = string.Empty;
+                    SaveSplitTimes(OpenRoute);
+                    OpenRoute = string.Empty;
                     SetActiveView(CallerCheck.az(968692286));
                 }
                 else if (IsPressed(button, key, 968693236, 968695211))
                 {
-                    if (ColumnCount > 0)
+                    if (PlaceCount > 0)
                     {
                         // A history item is opened using columns 7 and 0 of the current row.
                         RemoveEntry(HistoryGrid.Rows[row].Cells[7].Value.ToString(), HistoryGrid.Rows[row].Cells[0].Value.ToString());
@@ -537,7 +536,7 @@ public sealed partial class MapForm : Form
                     ActiveMode = CallerCheck.az(968692596);
                     // The position is one-based, so row 0 gives "1". With no rows, a fixed text is
                     // used instead of a number.
-                    RouteText = ColumnCount > 0 ? (row + 1).ToString() : CallerCheck.az(968689865);
+                    RouteText = PlaceCount > 0 ? (row + 1).ToString() : CallerCheck.az(968689865);
                     SetActiveView(CallerCheck.az(968692652));
                 }
                 else if (IsPressed(button, key, 968693158, 968695113))
@@ -571,10 +570,10 @@ public sealed partial class MapForm : Form
                 {
                     filterMode = CallerCheck.az(968693734);
                 }
-                if (RowCount > 0)
+                if (FilterCount > 0)
                 {
                     row = FilterGrid.CurrentRow.Index;
-                    lastRow = RowCount - 1;
+                    lastRow = FilterCount - 1;
                 }
                 if (IsPressed(button, key, 968692861, 968695266))
                 {
@@ -605,9 +604,9 @@ public sealed partial class MapForm : Form
                         {
                             // In edit mode, the route file is written, reloaded and redrawn, in
                             // that order, before returning to the history view.
-                            UpdateEntryFile(SourceUrl);
-                            ReloadEntryPoints(SourceUrl);
-                            DrawEntry(SourceUrl);
+                            UpdateEntryFile(OpenRoute);
+                            ReloadEntryPoints(OpenRoute);
+                            DrawEntry(OpenRoute);
                             SetActiveView(CallerCheck.az(968692613));
                         }
                         else
@@ -681,9 +680,9 @@ public sealed partial class MapForm : Form
                     }
                     else if (ActionLabel.Text == CallerCheck.az(968692624))
                     {
-                        if (RowCount > 0)
+                        if (FilterCount > 0)
                         {
-                            InsertEntry(SourceUrl, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
+                            InsertEntry(OpenRoute, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
                             ExportNameBox.Text = string.Empty;
                             ExportNoteBox.Text = string.Empty;
                             RefreshFilterGrid(ExportPathBox.Text, filterMode);
@@ -693,16 +692,16 @@ public sealed partial class MapForm : Form
                     {
                         // Insert writes, reloads and redraws the route and returns to history,
                         // even when there was no row to insert.
-                        if (RowCount > 0)
+                        if (FilterCount > 0)
                         {
-                            AdjustEntry(SourceUrl, RouteText, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
+                            AdjustEntry(OpenRoute, RouteText, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
                             ExportNameBox.Text = string.Empty;
                             ExportNoteBox.Text = string.Empty;
                             RefreshFilterGrid(ExportPathBox.Text, filterMode);
                         }
-                        UpdateEntryFile(SourceUrl);
-                        ReloadEntryPoints(SourceUrl);
-                        DrawEntry(SourceUrl);
+                        UpdateEntryFile(OpenRoute);
+                        ReloadEntryPoints(OpenRoute);
+                        DrawEntry(OpenRoute);
                         SetActiveView(CallerCheck.az(968692613));
                     }
                 }
@@ -728,9 +727,9 @@ public sealed partial class MapForm : Form
             else if (view == CallerCheck.az(968692520))
             {
                 int row = 0;
-                // lastRow comes from PageIndex whichever grid is visible, so both grids are
+                // lastRow comes from NearestCount whichever grid is visible, so both grids are
                 // bounded by the same count.
-                int lastRow = PageIndex - 1;
+                int lastRow = NearestCount - 1;
                 if (RouteGrid.Visible)
                 {
                     row = RouteGrid.CurrentRow.Index;
@@ -809,7 +808,7 @@ public sealed partial class MapForm : Form
                     if (MessageLabel.Text != string.Empty)
                     {
                         // The category text depends on which ini file is in use.
-                        LanguageTextBox.Text = IniFileName == CallerCheck.az(968690557) ? CallerCheck.az(968692542) : CallerCheck.az(968692947);
+                        LanguageTextBox.Text = DistanceUnit == CallerCheck.az(968690557) ? CallerCheck.az(968692542) : CallerCheck.az(968692947);
                         ShowCategory(CallerCheck.az(968691390));
                     }
                 }
@@ -817,7 +816,7 @@ public sealed partial class MapForm : Form
                 {
                     if (CurrentLabel.Text != string.Empty)
                     {
-                        LanguageTextBox.Text = IniFileName == CallerCheck.az(968690557) ? CallerCheck.az(968693739) : CallerCheck.az(968693646);
+                        LanguageTextBox.Text = DistanceUnit == CallerCheck.az(968690557) ? CallerCheck.az(968693739) : CallerCheck.az(968693646);
                         ShowCategory(CallerCheck.az(968691274));
                     }
                 }
@@ -825,7 +824,7 @@ public sealed partial class MapForm : Form
                 {
                     if (LevelLabel.Text != string.Empty)
                     {
-                        LanguageTextBox.Text = IniFileName == CallerCheck.az(968690557) ? CallerCheck.az(968693677) : CallerCheck.az(968693568);
+                        LanguageTextBox.Text = DistanceUnit == CallerCheck.az(968690557) ? CallerCheck.az(968693677) : CallerCheck.az(968693568);
                         ShowCategory(CallerCheck.az(968691264));
                     }
                 }
@@ -833,7 +832,7 @@ public sealed partial class MapForm : Form
                 {
                     if (FooterLabel.Text != string.Empty)
                     {
-                        LanguageTextBox.Text = IniFileName == CallerCheck.az(968690557) ? CallerCheck.az(968693607) : CallerCheck.az(968693627);
+                        LanguageTextBox.Text = DistanceUnit == CallerCheck.az(968690557) ? CallerCheck.az(968693607) : CallerCheck.az(968693627);
                         ShowCategory(CallerCheck.az(968692466));
                     }
                 }
@@ -912,7 +911,7 @@ public sealed partial class MapForm : Form
     {
         // The route that is currently loaded gets blank action texts. Every other row shows the
         // fixed texts.
-        bool isActiveRoute = IsClosing && SearchText == SettingsGrid.Rows[row].Cells[0].Value.ToString();
+        bool isActiveRoute = RouteActive && ActiveRoute == SettingsGrid.Rows[row].Cells[0].Value.ToString();
         ActionLabel.Text = isActiveRoute ? string.Empty : CallerCheck.az(968692713);
         DescriptionLabel.Text = isActiveRoute ? string.Empty : CallerCheck.az(968692723);
     }

@@ -22,7 +22,7 @@ public sealed partial class MapForm
     private TGIS_ViewerWnd MapViewer;
     private Timer RefreshTimer;
     private new ContextMenuStrip ContextMenu;
-    private ToolStripMenuItem CloseMenuItem;
+    private ToolStripMenuItem LockMenuItem;
     private MapState LeftPanel, BottomPanel, RightPanel, ActionPanel, EditPanel, SettingsPanel, ExportPanel;
     private TextBox LatitudeBox, AltitudeBox, LongitudeBox, ExportFormatBox, ReportAuthorBox, NotesBox, LogBox;
     private TextBox LanguageTextBox, ReportFooterBox, ReportHeaderBox, ExportNameBox, ExportPathBox, FilterToBox, FilterFromBox;
@@ -157,10 +157,10 @@ public sealed partial class MapForm
 
         // Right click on the face or the map: save position, position lock, options and exit.
         ContextMenu = new ContextMenuStrip(Components);
-        CloseMenuItem = new ToolStripMenuItem("Lock position") { CheckOnClick = true };
-        CloseMenuItem.CheckedChanged += OnCheckChanged;
+        LockMenuItem = new ToolStripMenuItem("Lock position") { CheckOnClick = true };
+        LockMenuItem.CheckedChanged += OnCheckChanged;
         ContextMenu.Items.Add("Save position", null, HandleRefreshClicked);
-        ContextMenu.Items.Add(CloseMenuItem);
+        ContextMenu.Items.Add(LockMenuItem);
         ContextMenu.Items.Add("Options", null, ShowOptions);
         ContextMenu.Items.Add("Exit", null, (sender, e) => Close());
         InstrumentWidget.ContextMenuStrip = ContextMenu;

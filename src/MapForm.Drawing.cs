@@ -22,7 +22,7 @@ public sealed partial class MapForm : Form
         LabelLayer.Params.Labels.FontColor = ErrorBackColor;
         LabelLayer.Params.Labels.Color = ErrorBackColor;
         LabelLayer.Params.Labels.Position = TGIS_LabelPositions.MiddleLeft | TGIS_LabelPositions.MiddleRight;
-        LabelLayer.Params.Labels.Font = new System.Drawing.Font(DefaultTitle, StatusRadiusX);
+        LabelLayer.Params.Labels.Font = new System.Drawing.Font(LabelFontFamily, StatusRadiusX);
         LabelLayer.Params.Labels.Allocator = false;
         LabelLayer.Params.Labels.SmartSize = 0;
         LabelLayer.CachedPaint = false;
@@ -44,7 +44,7 @@ public sealed partial class MapForm : Form
         RouteLayer.Params.Labels.FontColor = CautionBackColor;
         RouteLayer.Params.Labels.Color = CautionBackColor;
         RouteLayer.Params.Labels.Position = TGIS_LabelPositions.MiddleLeft | TGIS_LabelPositions.MiddleRight;
-        RouteLayer.Params.Labels.Font = new System.Drawing.Font(DefaultTitle, StatusRadiusX);
+        RouteLayer.Params.Labels.Font = new System.Drawing.Font(LabelFontFamily, StatusRadiusX);
         RouteLayer.Params.Labels.Allocator = false;
         RouteLayer.Params.Labels.SmartSize = 0;
         RouteLayer.CachedPaint = false;
@@ -59,11 +59,11 @@ public sealed partial class MapForm : Form
         bool paused = false;
         // When no frame is held, the refresh timer is paused and the view is set north-up so the
         // line is built in unrotated coordinates; the prior state is restored afterwards.
-        if (HasProjectFile == false)
+        if (NorthUp == false)
         {
             paused = true;
             RefreshTimer.Stop();
-            HasProjectFile = true;
+            NorthUp = true;
             RotateView(HomeLatitude, HomeLongitude, 0, true);
             DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
         }
@@ -79,7 +79,7 @@ public sealed partial class MapForm : Form
 
         if (paused == true)
         {
-            HasProjectFile = false;
+            NorthUp = false;
             RotateView(HomeLatitude, HomeLongitude, Heading, true);
             RefreshTimer.Start();
         }
@@ -285,9 +285,9 @@ public sealed partial class MapForm : Form
         LegStartName = string.Empty;
         TargetName = string.Empty;
         HasSelection = false;
-        IsClosing = false;
-        SearchText = string.Empty;
-        NoteText = string.Empty;
+        RouteActive = false;
+        ActiveRoute = string.Empty;
+        ActiveLeg = string.Empty;
         SettingsPanel.Visible = false;
         ExportPanel.Visible = false;
     }
@@ -306,9 +306,9 @@ public sealed partial class MapForm : Form
         }
         if (force)
         {
-            // IsMapVisible stays true during the rebuild so SetMarkerRotation and RedrawIfReady
+            // RebuildingLayers stays true during the rebuild so SetMarkerRotation and RedrawIfReady
             // skip work while layers are being replaced, and it is reset to false at the end.
-            IsMapVisible = true;
+            RebuildingLayers = true;
             // The window is centred on the rounded home position and extends two degrees each way,
             // matching the ±2 ranges the loaders query.
             NorthLimit = System.Math.Round(HomeLatitude) + 2;
@@ -484,7 +484,7 @@ public sealed partial class MapForm : Form
                 }
             }
 
-            if (EnableTraceOutput && ShowCompass)
+            if (ShowMarkerLayer && ShowCompass)
             {
                 if (MarkerLayer != null)
                 {
@@ -505,7 +505,7 @@ public sealed partial class MapForm : Form
                 }
             }
 
-            if (EnableDebugLog && ShowCompass)
+            if (ShowBuildingsLayer && ShowCompass)
             {
                 if (BuildingsLayer != null)
                 {
@@ -535,13 +535,13 @@ public sealed partial class MapForm : Form
             {
                 DrawSegment(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude);
             }
-            if (IsClosing == true)
+            if (RouteActive == true)
             {
-                LoadSegments(SearchText, false);
+                LoadSegments(ActiveRoute, false);
             }
             CreateMarkerLayer();
             RefreshViewer();
-            IsMapVisible = false;
+            RebuildingLayers = false;
 
             updated = true;
         }
@@ -625,7 +625,7 @@ public sealed partial class MapForm : Form
 
     private void DrawAtHeading(double latitude, double longitude, double heading)
     {
-        if (HasProjectFile)
+        if (NorthUp)
         {
             if (IsPointOutsideView(latitude, longitude) == true)
             {
@@ -725,7 +725,7 @@ public sealed partial class MapForm : Form
     {
         // While layers are being rebuilt the marker is not moved, since SelectedShape may not yet
         // exist on the new layers.
-        if (IsMapVisible == false)
+        if (RebuildingLayers == false)
         {
             double radians = heading * 0.017453292519943295;
             // When keepStart is true, the marker's previous position is saved before it is moved.
@@ -746,7 +746,7 @@ public sealed partial class MapForm : Form
 
     private void RedrawIfReady()
     {
-        if (IsMapVisible == false && ShowLabels == true && ShowTracks == true)
+        if (RebuildingLayers == false && LayersOn == true && PowerOn == true)
         {
             DrawAtHeading(HomeLatitude, HomeLongitude, Heading);
             if (TargetLatitude != 0)
@@ -761,7 +761,7 @@ public sealed partial class MapForm : Form
         // The timer is stopped before the dialog opens so no redraw runs while settings change,
         // and is restarted only after layers are rebuilt with the new settings.
         RefreshTimer.Stop();
-        HasProjectFile = true;
+        NorthUp = true;
         RotateView(HomeLatitude, HomeLongitude, 0, true);
         DrawFrame(HomeLatitude, HomeLongitude, Heading, true, false);
 
@@ -783,7 +783,7 @@ public sealed partial class MapForm : Form
     {
         LoadSettings();
 
-        FooterGroup.Visible = IsDragging;
+        FooterGroup.Visible = FooterVisible;
         RestoreViewState();
         // The interval is only reset when it differs, since disabling and enabling the timer
         // restarts its count.

@@ -6,52 +6,52 @@ using TatukGIS.NDK;
 
 public sealed partial class MapForm : Form {
 /// <summary>
-/// Every RunAction ignores its index argument and passes BackupFolder with a fixed command text.
+/// Every RunAction ignores its index argument and passes CurrentView with a fixed command text.
 /// </summary>
 public void RunAction01(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695260));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695260));}
 public void RunAction02(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695266));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695266));}
 public void RunAction03(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695280));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695280));}
 public void RunAction04(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695174));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695174));}
 public void RunAction05(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695188));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695188));}
 public void RunAction06(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695194));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695194));}
 public void RunAction07(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695211));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695211));}
 public void RunAction08(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695224));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695224));}
 public void RunAction09(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695113));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695113));}
 public void RunAction10(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695134));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695134));}
 public void RunAction11(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695151));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695151));}
 public void RunAction12(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695164));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695164));}
 public void RunAction13(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695053));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695053));}
 public void RunAction14(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695058));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695058));}
 public void RunAction15(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695075));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695075));}
 public void RunAction16(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968695088));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968695088));}
 public void RunAction17(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968693345));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968693345));}
 public void RunAction18(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968693373));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968693373));}
 public void RunAction19(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968693286));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968693286));}
 public void RunAction20(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968693256));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968693256));}
 public void RunAction21(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968693707));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968693707));}
 public void RunAction22(int index) {
-HandleCommand(BackupFolder,string.Empty,CallerCheck.az(968693309));}
+HandleCommand(CurrentView,string.Empty,CallerCheck.az(968693309));}
 private string FormatValue(double value) {
 return value.ToString();}
 private string FormatPaddedValue(double value) {
@@ -76,22 +76,22 @@ text+=CallerCheck.az(968696307);}
 return text;}
 private void OnCheckChanged(object sender,System.EventArgs e) {
 // The setting is written to the INI file before the in-memory flag changes, so a write failure
-// leaves IsConnected unchanged.
-WriteIniValue(CallerCheck.az(968695681),CallerCheck.az(968695732),CloseMenuItem.Checked.ToString(),IniPath);
-IsConnected=CloseMenuItem.Checked;}
+// leaves PositionLocked unchanged.
+WriteIniValue(CallerCheck.az(968695681),CallerCheck.az(968695732),LockMenuItem.Checked.ToString(),IniPath);
+PositionLocked=LockMenuItem.Checked;}
 private void SetLayersActive(bool active) {
-// IsMapVisible stays true only while the layers load and the frame is drawn, then is cleared again
+// RebuildingLayers stays true only while the layers load and the frame is drawn, then is cleared again
 // before the zoom and view are set.
 if(active){
-IsMapVisible=true;
-LoadUserLayer(IniSectionName);
-IniKeyName=IniSectionName;
-this.LoadLayerFiles(LayerList);
+RebuildingLayers=true;
+LoadUserLayer(UserLayerName);
+LoadedUserLayerName=UserLayerName;
+this.LoadLayerFiles(LayerFiles);
 this.DrawFrame(HomeLatitude,HomeLongitude,Heading,false,true);
-// The rotation and pitch label are set only when there is no project file.
-if(!HasProjectFile){this.RotateView(HomeLatitude,HomeLongitude,Heading,true);
+// The rotation and pitch label are set only when the map is track up.
+if(!NorthUp){this.RotateView(HomeLatitude,HomeLongitude,Heading,true);
 PitchLabel.Text=CallerCheck.az(968692435);}
-IsMapVisible=false;
+RebuildingLayers=false;
 SetZoomLevel(DisplayMode);
 SetActiveView(CallerCheck.az(968690489));}
 else{
@@ -145,12 +145,12 @@ if(GridLayer2 !=null){
 ((TGIS_Viewer)MapViewer).Delete(CallerCheck.az(968692466));
 GridLayer2=null;
 }
-this.RemoveLayers(PendingList);
-RemoveListItem(IniSectionName);
-RemoveListItem(IniKeyName);
+this.RemoveLayers(LayerNames);
+RemoveListItem(UserLayerName);
+RemoveListItem(LoadedUserLayerName);
 RefreshViewer();}
-// ShowLabels follows the requested state in both branches.
-ShowLabels=active;}
+// LayersOn follows the requested state in both branches.
+LayersOn=active;}
 private void LoadUserLayer(string name) {
 // The file is looked for directly under the user's application data folder, with the layer name
 // between a fixed prefix and suffix.
@@ -159,7 +159,7 @@ string path=System.Environment.GetFolderPath(System.Environment.SpecialFolder.Ap
 if(name != CallerCheck.az(968691580)&& System.IO.File.Exists(path)){
 LoadLayerFromFile(name,path);}}
 private void LoadLayerFiles(ArrayList files) {
-PendingList.Clear();
+LayerNames.Clear();
 string extension,layerName;
 string fullPath=string.Empty;
 extension=string.Empty;
@@ -199,11 +199,11 @@ AddTiffLayer(layerName,fullPath);}
 else if(string.Compare(extension,CallerCheck.az(968696375),StringComparison.OrdinalIgnoreCase)==0){
 // The name is recorded for every file, even one whose extension matched no branch, so the
 // switch-off path tries to delete it too.
-AddSqliteTileLayer(layerName,fullPath);}PendingList.Add(layerName);
+AddSqliteTileLayer(layerName,fullPath);}LayerNames.Add(layerName);
 index++;}}
 private void RemoveLayers(ArrayList names) {
 foreach(object name in names){
-// Errors are swallowed because PendingList can hold names that were never added to the viewer.
+// Errors are swallowed because LayerNames can hold names that were never added to the viewer.
 try{((TGIS_Viewer)MapViewer).Delete(name.ToString());}
 catch {}}}
 private void RemoveListItem(string name) {
@@ -329,7 +329,7 @@ GridLayer.Params.Labels.OutlineBackcolor=ErrorBackColor;
 GridLayer.Params.Labels.OutlineStyle=TGIS_PenStyle.Solid;
 GridLayer.Params.Labels.OutlineColor=ErrorBackColor;
 GridLayer.Params.Labels.Position=TGIS_LabelPositions.MiddleCenter | TGIS_LabelPositions.Follow;
-GridLayer.Params.Labels.Font=new Font(DefaultTitle,StatusRadiusX);
+GridLayer.Params.Labels.Font=new Font(LabelFontFamily,StatusRadiusX);
 GridLayer.Params.Labels.Allocator=false;
 GridLayer.Params.Labels.SmartSize=0;
 GridLayer.CachedPaint=false;
@@ -356,7 +356,7 @@ ContoursLayer.Params.Labels.OutlineBackcolor=CautionBackColor;
 ContoursLayer.Params.Labels.OutlineStyle=TGIS_PenStyle.Solid;
 ContoursLayer.Params.Labels.OutlineColor=CautionBackColor;
 ContoursLayer.Params.Labels.Position=TGIS_LabelPositions.MiddleCenter | TGIS_LabelPositions.Follow;
-ContoursLayer.Params.Labels.Font=new Font(DefaultTitle,StatusRadiusX);
+ContoursLayer.Params.Labels.Font=new Font(LabelFontFamily,StatusRadiusX);
 ContoursLayer.Params.Labels.Allocator=false;
 ContoursLayer.Params.Labels.SmartSize=0;
 ContoursLayer.CachedPaint=false;
@@ -374,7 +374,7 @@ ParcelLayer.Params.Labels.Duplicates=false;
 ParcelLayer.Params.Labels.FontColor=BorderColor;
 ParcelLayer.Params.Labels.Color=BorderColor;
 ParcelLayer.Params.Labels.Position=TGIS_LabelPositions.DownCenter;
-ParcelLayer.Params.Labels.Font=new Font(DefaultTitle,PrimaryRadiusX);
+ParcelLayer.Params.Labels.Font=new Font(LabelFontFamily,PrimaryRadiusX);
 ParcelLayer.Params.Labels.Allocator=false;
 ParcelLayer.Params.Labels.SmartSize=0;
 ParcelLayer.CachedPaint=false;
@@ -392,7 +392,7 @@ BuildingsLayer.Params.Labels.Duplicates=false;
 BuildingsLayer.Params.Labels.FontColor=MarkerColor;
 BuildingsLayer.Params.Labels.Color=MarkerColor;
 BuildingsLayer.Params.Labels.Position=TGIS_LabelPositions.UpCenter;
-BuildingsLayer.Params.Labels.Font=new Font(DefaultTitle,SecondaryRadiusX);
+BuildingsLayer.Params.Labels.Font=new Font(LabelFontFamily,SecondaryRadiusX);
 BuildingsLayer.Params.Labels.Allocator=false;
 BuildingsLayer.Params.Labels.SmartSize=0;
 BuildingsLayer.CachedPaint=false;
@@ -410,7 +410,7 @@ MarkerLayer.Params.Labels.Duplicates=false;
 MarkerLayer.Params.Labels.FontColor=AlertForeColor;
 MarkerLayer.Params.Labels.Color=AlertForeColor;
 MarkerLayer.Params.Labels.Position=TGIS_LabelPositions.UpCenter;
-MarkerLayer.Params.Labels.Font=new Font(DefaultTitle,WarningRadiusX);
+MarkerLayer.Params.Labels.Font=new Font(LabelFontFamily,WarningRadiusX);
 MarkerLayer.Params.Labels.Allocator=false;
 MarkerLayer.Params.Labels.SmartSize=0;
 MarkerLayer.CachedPaint=false;
@@ -430,7 +430,7 @@ PointsLayer.Params.Labels.Duplicates=false;
 PointsLayer.Params.Labels.FontColor=ShadowColor;
 PointsLayer.Params.Labels.Color=ShadowColor;
 PointsLayer.Params.Labels.Position=TGIS_LabelPositions.UpCenter;
-PointsLayer.Params.Labels.Font=new Font(DefaultTitle,AlertRadiusX);
+PointsLayer.Params.Labels.Font=new Font(LabelFontFamily,AlertRadiusX);
 PointsLayer.Params.Labels.Allocator=false;
 PointsLayer.Params.Labels.SmartSize=0;
 PointsLayer.CachedPaint=false;
@@ -450,7 +450,7 @@ BoundaryLayer.Params.Labels.Duplicates=false;
 BoundaryLayer.Params.Labels.FontColor=GridColor;
 BoundaryLayer.Params.Labels.Color=GridColor;
 BoundaryLayer.Params.Labels.Position=TGIS_LabelPositions.UpCenter;
-BoundaryLayer.Params.Labels.Font=new Font(DefaultTitle,CautionRadiusX);
+BoundaryLayer.Params.Labels.Font=new Font(LabelFontFamily,CautionRadiusX);
 BoundaryLayer.Params.Labels.Allocator=false;
 BoundaryLayer.Params.Labels.SmartSize=0;
 BoundaryLayer.CachedPaint=false;
@@ -469,7 +469,7 @@ GridLayer2.Params.Labels.Duplicates=false;
 GridLayer2.Params.Labels.FontColor=OkBackColor;
 GridLayer2.Params.Labels.Color=OkBackColor;
 GridLayer2.Params.Labels.Position=TGIS_LabelPositions.UpCenter;
-GridLayer2.Params.Labels.Font=new Font(DefaultTitle,NormalRadiusX);
+GridLayer2.Params.Labels.Font=new Font(LabelFontFamily,NormalRadiusX);
 GridLayer2.Params.Labels.Allocator=false;
 GridLayer2.Params.Labels.SmartSize=0;
 GridLayer2.CachedPaint=false;

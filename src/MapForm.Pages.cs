@@ -65,11 +65,11 @@ public sealed partial class MapForm
 
     private void RefreshFilterGrid(string table, string field)
     {
-        RowCount = PopulateResultGrid(table, string.Empty, string.Empty, string.Empty, field, ExportNameBox.Text, field);
+        FilterCount = PopulateResultGrid(table, string.Empty, string.Empty, string.Empty, field, ExportNameBox.Text, field);
     }
 
     /// <summary>
-    /// The route list: SelectedRow counts its rows.
+    /// The route list: RouteCount counts its rows.
     /// </summary>
     private void LoadLayerOptions()
     {
@@ -86,8 +86,8 @@ public sealed partial class MapForm
                 }
             }
         }
-        SelectedRow = SettingsGrid.Rows.Count;
-        if (SelectedRow > 0)
+        RouteCount = SettingsGrid.Rows.Count;
+        if (RouteCount > 0)
         {
             SettingsGrid.CurrentCell = SettingsGrid.Rows[0].Cells[0];
             UpdateRouteLabels(0);
@@ -95,7 +95,7 @@ public sealed partial class MapForm
     }
 
     /// <summary>
-    /// The places of a route in order, with their leg values from the route plan; ColumnCount
+    /// The places of a route in order, with their leg values from the route plan; PlaceCount
     /// counts the rows.
     /// </summary>
     private void ReloadEntryPoints(string route)
@@ -123,8 +123,8 @@ public sealed partial class MapForm
                 }
             }
         }
-        ColumnCount = HistoryGrid.Rows.Count;
-        if (ColumnCount > 0)
+        PlaceCount = HistoryGrid.Rows.Count;
+        if (PlaceCount > 0)
         {
             HistoryGrid.CurrentCell = HistoryGrid.Rows[0].Cells[0];
         }
@@ -181,7 +181,7 @@ public sealed partial class MapForm
                 {
                     double pointLatitude = Convert.ToDouble(reader["lat"]);
                     double pointLongitude = Convert.ToDouble(reader["lng"]);
-                    double distance = Math.Round(ComputeScaledValue(HomeLatitude, HomeLongitude, pointLatitude, pointLongitude, IniFileName), 1);
+                    double distance = Math.Round(ComputeScaledValue(HomeLatitude, HomeLongitude, pointLatitude, pointLongitude, DistanceUnit), 1);
                     rows.Add(airports
                         ? new object[] { reader["n"].ToString(), reader["pid"].ToString(), distance, pointLatitude, pointLongitude }
                         : new object[] { reader["n"].ToString(), reader["pid"].ToString(), reader["f"].ToString(), distance, pointLatitude, pointLongitude });
@@ -203,8 +203,8 @@ public sealed partial class MapForm
         CoordinatesLabel.Text = tid == "k" && !airports ? "NAV1" : string.Empty;
         ScaleLabel.Text = tid == "k" && !airports ? "NAV2" : string.Empty;
         NoteLabel.Text = tid == "l" && !airports ? "ADF" : string.Empty;
-        PageIndex = rows.Count;
-        if (PageIndex > 0)
+        NearestCount = rows.Count;
+        if (NearestCount > 0)
         {
             grid.CurrentCell = grid.Rows[0].Cells[0];
         }

@@ -478,7 +478,7 @@ public sealed partial class MapForm
                                 _var2LatValue = Convert.ToDouble(oReadInt["Lat_Loc"].ToString());
                                 _var2LongValue = Convert.ToDouble(oReadInt["Long_Loc"].ToString());
 
-                                DISTANCE_RESULT = Convert.ToDecimal(Math.Round(ComputeScaledValue(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, IniFileName), 1));
+                                DISTANCE_RESULT = Convert.ToDecimal(Math.Round(ComputeScaledValue(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, DistanceUnit), 1));
                                 // Math.Round on a decimal rounds half to even, so 44.5 degrees is
                                 // stored as 44 and 45.5 as 46.
                                 BEARING_RESULT = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue)));
@@ -523,11 +523,11 @@ public sealed partial class MapForm
     private void ShowResultLabels(string lblPlace, string lblMyPlace, decimal iMetricResult, decimal x, decimal StandardResult)
     {
         SettingsMinBox.Text = lblMyPlace;
-        if (IniFileName == RadianApplication.Distance.Nauticalmile)
+        if (DistanceUnit == RadianApplication.Distance.Nauticalmile)
         {
             SettingsValueBox.Text = iMetricResult.ToString("0.00") + Nautics;
         }
-        else if (IniFileName == RadianApplication.Distance.Kilometers)
+        else if (DistanceUnit == RadianApplication.Distance.Kilometers)
         {
             SettingsValueBox.Text = iMetricResult.ToString("0.00") + Kilometrs;
         }
@@ -562,7 +562,7 @@ public sealed partial class MapForm
 
     private void ComputeAndShowPace(string lblPlace, string lblMyPlace, double _var1LatValue, double _var1LongValue, double _var2LatValue, double _var2LongValue, double SPEED_VALUE)
     {
-        decimal iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, IniFileName), 1));
+        decimal iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, DistanceUnit), 1));
         decimal StandardResult = 0;
         decimal TotalRoute_Dist = 0;
         bool ExecuteStandard = false;
@@ -573,30 +573,30 @@ public sealed partial class MapForm
         // advances a leg.
         if (SPEED_VALUE > 0)
         {
-            if (IsClosing)
+            if (RouteActive)
             {
                 // Arrival test: once the remaining distance is within ArrivalDistance, the leg
-                // number in NoteText moves on by one. Then the next leg is looked up for this route.
-                // NoteText must hold an integer or int.Parse throws. The advanced number is kept
+                // number in ActiveLeg moves on by one. Then the next leg is looked up for this route.
+                // ActiveLeg must hold an integer or int.Parse throws. The advanced number is kept
                 // even if no next leg is found.
                 if (iMetricResult <= (decimal)ArrivalDistance)
                 {
-                    int NUM_ITI = int.Parse(NoteText) + 1;
-                    NoteText = NUM_ITI.ToString();
-                    if (FindMatchingRecord(SearchText, NoteText))
+                    int NUM_ITI = int.Parse(ActiveLeg) + 1;
+                    ActiveLeg = NUM_ITI.ToString();
+                    if (FindMatchingRecord(ActiveRoute, ActiveLeg))
                     {
                         LegStartLatitude = _var2LatValue;
                         LegStartLongitude = _var2LongValue;
                         LegStartName = lblMyPlace;
                         // After advancing, the distance is measured from the point just reached
                         // (_var2) to the new target, not from the current position.
-                        iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude, IniFileName), 1));
+                        iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude, DistanceUnit), 1));
 
-                        if (IniFileName == RadianApplication.Distance.Nauticalmile)
+                        if (DistanceUnit == RadianApplication.Distance.Nauticalmile)
                         {
                             StandardResult = Math.Round(Convert.ToDecimal(Convert.ToDouble(iMetricResult) / SPEED_VALUE) * 60, 1);
                         }
-                        else if (IniFileName == RadianApplication.Distance.Kilometers)
+                        else if (DistanceUnit == RadianApplication.Distance.Kilometers)
                         {
                             // 1.852 converts knots to km/h, so SPEED_VALUE is read as knots. For
                             // example, 18.52 km at 10 kn gives 18.52 / 18.52 * 60 = 60.0 minutes
@@ -607,7 +607,7 @@ public sealed partial class MapForm
                         TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude)));
                         ShowResultLabels(LegStartName, TargetName, iMetricResult, TotalRoute_Dist, StandardResult);
 
-                        if (IsDirty)
+                        if (SendingBearing)
                         {
                             ShowMessage(TotalRoute_Dist);
                         }
@@ -615,11 +615,11 @@ public sealed partial class MapForm
                     else
                     {
                         // No record for the next leg number ends the route. The session is cleared
-                        // and the underline set for IsDirty is removed.
+                        // and the underline set for SendingBearing is removed.
                         ClearSession();
-                        if (IsDirty)
+                        if (SendingBearing)
                         {
-                            IsDirty = false;
+                            SendingBearing = false;
                             NoteLabel.Font.Underline = FontStyleMode.None;
                         }
                     }
@@ -640,9 +640,9 @@ public sealed partial class MapForm
                 {
                     ExportPanel.Visible = false;
                     ClearSession();
-                    if (IsDirty)
+                    if (SendingBearing)
                     {
-                        IsDirty = false;
+                        SendingBearing = false;
                         NoteLabel.Font.Underline = FontStyleMode.None;
                     }
                     ExecuteStandard = true;
@@ -664,13 +664,13 @@ public sealed partial class MapForm
             // dividing by a speed near zero.
             if (SPEED_VALUE > 1)
             {
-                if (IniFileName == RadianApplication.Distance.Nauticalmile)
+                if (DistanceUnit == RadianApplication.Distance.Nauticalmile)
                 {
                     // Minutes = distance / speed * 60, rounded to one decimal. For example, 12.5
                     // nm at 10 kn gives 75.0.
                     StandardResult = Math.Round(Convert.ToDecimal(Convert.ToDouble(iMetricResult) / SPEED_VALUE) * 60, 1);
                 }
-                else if (IniFileName == RadianApplication.Distance.Kilometers)
+                else if (DistanceUnit == RadianApplication.Distance.Kilometers)
                 {
                     SpeedMetric = SPEED_VALUE * 1.852;
                     StandardResult = Math.Round(Convert.ToDecimal(Convert.ToDouble(iMetricResult) / SpeedMetric) * 60, 1);
@@ -683,7 +683,7 @@ public sealed partial class MapForm
             TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue)));
             ShowResultLabels(lblPlace, lblMyPlace, iMetricResult, TotalRoute_Dist, StandardResult);
 
-            if (IsDirty)
+            if (SendingBearing)
             {
                 ShowMessage(TotalRoute_Dist);
             }
@@ -951,11 +951,11 @@ public sealed partial class MapForm
 
         // Only these folder values choose a target box. For any other value, DisplayText is
         // updated but not shown.
-        if (BackupFolder == H135)
+        if (CurrentView == H135)
         {
             ExportFormatBox.Text = DisplayText;
         }
-        else if (BackupFolder == H45 || BackupFolder == H225)
+        else if (CurrentView == H45 || CurrentView == H225)
         {
             ExportNoteBox.Text = DisplayText;
         }
@@ -1107,7 +1107,7 @@ public sealed partial class MapForm
 
     public bool IsTimerRunning()
     {
-        return ShowTracks;
+        return PowerOn;
     }
 
     public void SetTimerRunning(bool value)
@@ -1117,7 +1117,7 @@ public sealed partial class MapForm
 
     private void ApplyVisibilityState(bool value)
     {
-        // If any step throws, the exception is dropped and ShowLabels keeps its old value.
+        // If any step throws, the exception is dropped and LayersOn keeps its old value.
         try
         {
             if (value)
@@ -1130,14 +1130,14 @@ public sealed partial class MapForm
                 DetailGroup.Visible = true;
                 SetLayersActive(value);
             }
-            ShowLabels = value;
+            LayersOn = value;
         }
         catch { }
     }
 
     private void ApplyRunState(bool value)
     {
-        // If any step throws, the exception is dropped and ShowTracks keeps its old value.
+        // If any step throws, the exception is dropped and PowerOn keeps its old value.
         // IsTimerRunning then still reports the earlier state.
         try
         {
@@ -1152,39 +1152,39 @@ public sealed partial class MapForm
                 SetActiveView(A09);
                 HideViewer();
             }
-            ShowTracks = value;
+            PowerOn = value;
         }
         catch { }
     }
 
     public bool IsExtended()
     {
-        return IsLoaded;
+        return MousePressed;
     }
 
     public void SetExtended(bool value)
     {
-        IsLoaded = value;
+        MousePressed = value;
     }
 
     public void SelectModeOne(int S_TP)
     {
         // C34, C56, C78 and D11 are among the S135 codes that CycleStatusText matches.
-        HandleCommand(BackupFolder, string.Empty, C34);
+        HandleCommand(CurrentView, string.Empty, C34);
     }
 
     public void SelectModeTwo(int S_TS)
     {
-        HandleCommand(BackupFolder, string.Empty, C56);
+        HandleCommand(CurrentView, string.Empty, C56);
     }
 
     public void SelectModeThree(int S_ATE)
     {
-        HandleCommand(BackupFolder, string.Empty, C78);
+        HandleCommand(CurrentView, string.Empty, C78);
     }
 
     public void SelectModeFour(int S_ATC)
     {
-        HandleCommand(BackupFolder, string.Empty, D11);
+        HandleCommand(CurrentView, string.Empty, D11);
     }
 }

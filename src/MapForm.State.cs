@@ -51,13 +51,13 @@ public sealed partial class MapForm
     private string ExportFolder = string.Empty;
     private SQLiteConnection Database;
 
-    private string IniFileName, IniSectionName, IniKeyName;
-    private string DefaultTitle = "Arial";
-    private bool HasProjectFile, IsDragging = true, EnableDebugLog, EnableTraceOutput;
+    private string DistanceUnit, UserLayerName, LoadedUserLayerName;
+    private string LabelFontFamily = "Arial";
+    private bool NorthUp, FooterVisible = true, ShowBuildingsLayer, ShowMarkerLayer;
     private int PollIntervalMs = 1000;
     private double ApproachDistance = 1.5, ArrivalDistance = 0.5, WindowZoom = 1;
-    private readonly ArrayList LayerList = new ArrayList();
-    private readonly ArrayList PendingList = new ArrayList();
+    private readonly ArrayList LayerFiles = new ArrayList();
+    private readonly ArrayList LayerNames = new ArrayList();
 
     private Color ForegroundColor = Color.White, BackgroundColor = Color.Black, BorderColor = Color.White, FillColor = Color.SkyBlue;
     private Color MarkerColor = Color.Yellow, AlertForeColor = Color.White, AlertBackColor = Color.Orange, ErrorForeColor = Color.DodgerBlue;
@@ -75,8 +75,8 @@ public sealed partial class MapForm
     private int DisplayMode;
     private bool ShowToolbar, IsRecording, ShowCompass, ShowCoordinates, ShowNorthArrow, ShowHeader;
     private bool IsSimulating, IsAnimating, ShowStatusBar, ShowCoordinates2, ShowSideMargin, ConfigLoaded;
-    private bool IsConnected, ShowLabels, ShowTracks, IsLoaded, IsMapVisible, IsLabelVisible;
-    private bool HasSelection, IsClosing, IsDirty;
+    private bool PositionLocked, LayersOn, PowerOn, MousePressed, RebuildingLayers, IsLabelVisible;
+    private bool HasSelection, RouteActive, SendingBearing;
     private readonly bool AutoStart = true;
 
     // Position from the simulator, the target, and the view.
@@ -86,10 +86,10 @@ public sealed partial class MapForm
     private double ViewerZoom, VisibleXMin, VisibleXMax, VisibleYMin, VisibleYMax, RecentreStepX, RecentreStepY;
     private double ViewCenterX, ViewCenterY, ViewHeading, StartLatitude, StartLongitude, CenterLatitude, CenterLongitude;
 
-    private string BackupFolder = string.Empty, SearchText = string.Empty, NoteText = string.Empty, ActiveMode = string.Empty;
+    private string CurrentView = string.Empty, ActiveRoute = string.Empty, ActiveLeg = string.Empty, ActiveMode = string.Empty;
     private string DisplayText = string.Empty, StatusText = string.Empty, LegStartName = string.Empty, TargetName = string.Empty;
-    private string RouteText = string.Empty, SourceUrl = string.Empty;
-    private int RowCount, SelectedRow, ColumnCount, PageIndex;
+    private string RouteText = string.Empty, OpenRoute = string.Empty;
+    private int FilterCount, RouteCount, PlaceCount, NearestCount;
 
     private TGIS_CSCoordinateSystem MapCoordinateSystem, GeographicCoordinateSystem;
     private TGIS_Extent DefaultExtent;

@@ -27,15 +27,15 @@ public sealed partial class MapForm : System.Windows.Forms.Form
             int index = 0;
             string file = string.Empty;
             TGIS_LayerAbstract layer = null;
-            // The loop position does three jobs. It names the INI section, indexes PendingList for
-            // the layer file, and counts the layers. LayerList and PendingList must stay in the
+            // The loop position does three jobs. It names the INI section, indexes LayerNames for
+            // the layer file, and counts the layers. LayerFiles and LayerNames must stay in the
             // same order and have the same length.
-            foreach (object o in LayerList)
+            foreach (object o in LayerFiles)
             {
                 // If the key is missing, that layer is left as it is.
                 if (ReadIniValue(CallerCheck.az(968689734) + index.ToString(), CallerCheck.az(968692094) + graf.ToString(), IniPath) != null)
                 {
-                    file = PendingList[index].ToString();
+                    file = LayerNames[index].ToString();
                     layer = MapViewer.Get(file);
                     // Boolean.Parse accepts only "True" or "False", in any letter case. Any other
                     // value throws. The empty catch then stops the loop, so the layers after it
@@ -177,7 +177,7 @@ public sealed partial class MapForm : System.Windows.Forms.Form
     }
     private void HandleViewerMouseUp(object sender, MouseEventArgs e)
     {
-        this.IsLoaded = false;
+        this.MousePressed = false;
         this.Cursor = Cursors.Default;
     }
 

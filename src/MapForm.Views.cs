@@ -36,7 +36,7 @@ public sealed partial class MapForm : Form
             // bool.Parse and int.Parse throw FormatException on text that is present but
             // malformed. Only a missing key (null) falls back to the default, so one bad INI entry
             // stops the whole load.
-            HasProjectFile = bool.Parse(value);
+            NorthUp = bool.Parse(value);
         }
 
         // When this key is missing, the same file name is chosen as when it reads true.
@@ -45,20 +45,20 @@ public sealed partial class MapForm : Form
         {
             if (bool.Parse(value))
             {
-                IniFileName = CallerCheck.az(968690557);
+                DistanceUnit = CallerCheck.az(968690557);
             }
             else
             {
-                IniFileName = CallerCheck.az(968690433);
+                DistanceUnit = CallerCheck.az(968690433);
             }
         }
         else
         {
-            IniFileName = CallerCheck.az(968690557);
+            DistanceUnit = CallerCheck.az(968690557);
         }
 
         value = ReadIniValue(CallerCheck.az(968691651), CallerCheck.az(968691665), IniPath);
-        IsDragging = value != null ? bool.Parse(value) : true;
+        FooterVisible = value != null ? bool.Parse(value) : true;
 
         #region Colors and sizes
         value = ReadIniValue(general, CallerCheck.az(968691917), IniPath);
@@ -152,13 +152,13 @@ public sealed partial class MapForm : Form
         #endregion
 
         value = ReadIniValue(titleKey, CallerCheck.az(968691685), IniPath);
-        if (value != null) DefaultTitle = value;
+        if (value != null) LabelFontFamily = value;
 
         value = ReadIniValue(options, CallerCheck.az(968691208), IniPath);
-        EnableDebugLog = value != null ? bool.Parse(value) : false;
+        ShowBuildingsLayer = value != null ? bool.Parse(value) : false;
 
         value = ReadIniValue(options, CallerCheck.az(968691327), IniPath);
-        EnableTraceOutput = value != null ? bool.Parse(value) : false;
+        ShowMarkerLayer = value != null ? bool.Parse(value) : false;
 
         value = ReadIniValue(general, CallerCheck.az(968690883), IniPath);
         // When the key is missing the poll interval defaults to 1000 ms. Timer.Interval throws for
@@ -174,15 +174,15 @@ public sealed partial class MapForm : Form
         ArrivalDistance = value != null ? double.Parse(value) : 0.5;
 
         value = ReadIniValue(style, CallerCheck.az(968691616), IniPath);
-        IniSectionName = value != null ? value : noProject;
+        UserLayerName = value != null ? value : noProject;
 
-        // Any section name other than the "no project" value forces HasProjectFile to true and
+        // Any user layer name other than the "no project" value forces NorthUp to true and
         // writes that back to the INI file. The flag read earlier in this method can therefore be
         // overridden here.
-        if (IniSectionName != noProject)
+        if (UserLayerName != noProject)
         {
-            HasProjectFile = true;
-            WriteIniValue(general, CallerCheck.az(968691697), HasProjectFile.ToString(), IniPath);
+            NorthUp = true;
+            WriteIniValue(general, CallerCheck.az(968691697), NorthUp.ToString(), IniPath);
         }
 
         string layerSection = CallerCheck.az(968691644);
@@ -190,7 +190,7 @@ public sealed partial class MapForm : Form
         string layerFile = string.Empty;
         // The list is cleared first so that calling LoadSettings again reloads the layers rather
         // than appending duplicates.
-        LayerList.Clear();
+        LayerFiles.Clear();
         // Layer keys are the title key followed by 0, 1, 2 and so on, read until the first missing
         // key. An entry that is present but empty is skipped without ending the scan, while a gap
         // in numbering ends it. For example, keys 0, 1 and 3 load only 0 and 1.
@@ -198,7 +198,7 @@ public sealed partial class MapForm : Form
         {
             if (layerFile != string.Empty)
             {
-                LayerList.Add(layerFile);
+                LayerFiles.Add(layerFile);
             }
             index++;
         }
@@ -250,10 +250,10 @@ public sealed partial class MapForm : Form
         FooterLabel = instrument.GetObject(CallerCheck.az(968692144)) as PerpetuumSoft.Instrumentation.Model.Label;
 
         // Settings must load after the gauge objects are looked up and before FooterGroup.Visible
-        // reads IsDragging. GetObject returns null for a name not found, and the "as" casts pass
+        // reads FooterVisible. GetObject returns null for a name not found, and the "as" casts pass
         // that null on, so a missing element fails here or in SetActiveView.
         LoadSettings();
-        FooterGroup.Visible = IsDragging;
+        FooterGroup.Visible = FooterVisible;
         RestoreViewState();
 
         // The map runs in EPSG:3785 (Web Mercator), and EPSG:4326 (WGS 84 latitude/longitude) is
@@ -365,33 +365,33 @@ public sealed partial class MapForm : Form
         // caption empty and every panel hidden.
         if (view == mainView)
         {
-            BackupFolder = mainView;
+            CurrentView = mainView;
             ShowViewer();
             BearingLabel.Text = CallerCheck.az(968691970);
             DistanceLabel.Text = CallerCheck.az(968691986);
             HeadingLabel2.Text = CallerCheck.az(968692007);
             ContextLabel.Text = CallerCheck.az(968692020);
-            if (HasSelection || IsClosing)
+            if (HasSelection || RouteActive)
             {
                 NoteLabel.Text = CallerCheck.az(968692025);
             }
 
-            if (IniSectionName == CallerCheck.az(968691580))
+            if (UserLayerName == CallerCheck.az(968691580))
             {
                 CoordinatesLabel.Text = string.Empty;
-                PitchLabel.Text = HasProjectFile ? CallerCheck.az(968692428) : CallerCheck.az(968692435);
+                PitchLabel.Text = NorthUp ? CallerCheck.az(968692428) : CallerCheck.az(968692435);
             }
             else
             {
                 CoordinatesLabel.Text = CallerCheck.az(968692454);
                 PitchLabel.Text = string.Empty;
                 // Items[1] is cast to TGIS_LayerAbstract with no bounds or type check, so this
-                // branch needs at least two items in the viewer once a project section is in use.
-                // When that layer is inactive, the pitch caption shows the project-file hint, the
-                // same one used when no project is set.
+                // branch needs at least two items in the viewer once a user layer is named.
+                // When that layer is inactive, the pitch caption shows north up or track up, as
+                // when no user layer is named.
                 if (!((TGIS_LayerAbstract)MapViewer.Items[1]).Active)
                 {
-                    PitchLabel.Text = HasProjectFile ? CallerCheck.az(968692428) : CallerCheck.az(968692435);
+                    PitchLabel.Text = NorthUp ? CallerCheck.az(968692428) : CallerCheck.az(968692435);
                 }
             }
 
@@ -420,7 +420,7 @@ public sealed partial class MapForm : Form
         }
         else if (view == zoomView)
         {
-            BackupFolder = zoomView;
+            CurrentView = zoomView;
             LeftPanel.Visible = true;
             LeftPanel.BringToFront();
             BearingLabel.Text = CallerCheck.az(968691970);
@@ -443,14 +443,14 @@ public sealed partial class MapForm : Form
         }
         else if (view == layerView)
         {
-            BackupFolder = layerView;
+            CurrentView = layerView;
             RightPanel.Visible = true;
             RightPanel.BringToFront();
             BearingLabel.Text = CallerCheck.az(968691970);
             DistanceLabel.Text = CallerCheck.az(968691986);
             ContextLabel.Text = CallerCheck.az(968692020);
             AltitudeLabel.Text = CallerCheck.az(968692361);
-            if (IsClosing)
+            if (RouteActive)
             {
                 ModeLabel.Text = string.Empty;
                 MessageLabel.Text = CallerCheck.az(968692681);
@@ -462,27 +462,27 @@ public sealed partial class MapForm : Form
             }
             CaptionLabel.Text = CallerCheck.az(968692711);
 
-            // The action and description captions are cleared only when the form is closing and
-            // the search text equals one specific value. Otherwise both are filled as usual.
-            bool closingSearch = IsClosing && SearchText == CallerCheck.az(968689857);
-            ActionLabel.Text = closingSearch ? string.Empty : CallerCheck.az(968692713);
-            DescriptionLabel.Text = closingSearch ? string.Empty : CallerCheck.az(968692723);
+            // The action and description captions are cleared only when a route is active and its
+            // name equals one specific value. Otherwise both are filled as usual.
+            bool activeRouteMatches = RouteActive && ActiveRoute == CallerCheck.az(968689857);
+            ActionLabel.Text = activeRouteMatches ? string.Empty : CallerCheck.az(968692713);
+            DescriptionLabel.Text = activeRouteMatches ? string.Empty : CallerCheck.az(968692723);
             LoadLayerOptions();
         }
         else if (view == actionView)
         {
-            BackupFolder = actionView;
+            CurrentView = actionView;
             ActionPanel.Visible = true;
             ActionPanel.BringToFront();
             HeadingLabel2.Text = CallerCheck.az(968692007);
             ActionLabel.Text = CallerCheck.az(968692624);
             CaptionLabel.Text = CallerCheck.az(968692634);
             DescriptionLabel.Text = CallerCheck.az(968692723);
-            ReloadEntryPoints(SourceUrl);
+            ReloadEntryPoints(OpenRoute);
         }
         else if (view == editView)
         {
-            BackupFolder = editView;
+            CurrentView = editView;
             EditPanel.Visible = true;
             EditPanel.BringToFront();
             DistanceLabel.Text = CallerCheck.az(968691390);
@@ -518,7 +518,7 @@ public sealed partial class MapForm : Form
         }
         else if (view == languageView)
         {
-            BackupFolder = languageView;
+            CurrentView = languageView;
             BottomPanel.Visible = true;
             BottomPanel.BringToFront();
             BearingLabel.Text = CallerCheck.az(968691970);
@@ -529,7 +529,7 @@ public sealed partial class MapForm : Form
             CurrentLabel.Text = CallerCheck.az(968691274);
             LevelLabel.Text = CallerCheck.az(968691264);
             FooterLabel.Text = CallerCheck.az(968692466);
-            if (IniFileName == CallerCheck.az(968690557))
+            if (DistanceUnit == CallerCheck.az(968690557))
             {
                 LanguageTextBox.Text = CallerCheck.az(968692542);
             }
@@ -541,7 +541,7 @@ public sealed partial class MapForm : Form
         }
         else if (view == newEntryView)
         {
-            BackupFolder = newEntryView;
+            CurrentView = newEntryView;
             EditPanel.Visible = true;
             EditPanel.BringToFront();
             BearingLabel.Text = CallerCheck.az(968691970);
@@ -618,7 +618,7 @@ public sealed partial class MapForm : Form
         MapViewer.Lock();
         try
         {
-            IsLoaded = true;
+            MousePressed = true;
 
             // GetElementAt returns null when the press hits no element; that counts as background.
             Element element = InstrumentWidget.GetElementAt(e.X, e.Y);
@@ -652,7 +652,7 @@ public sealed partial class MapForm : Form
                     // While connected, a left press on the gauge outside its buttons only shows the
                     // "No" cursor and the window stays put. Dragging is allowed only when not
                     // connected.
-                    if (IsConnected)
+                    if (PositionLocked)
                     {
                         Cursor.Current = Cursors.No;
                     }
@@ -671,10 +671,10 @@ public sealed partial class MapForm : Form
             }
             else
             {
-                // BackupFolder holds the view last set by SetActiveView, so the command is read in the
+                // CurrentView holds the view last set by SetActiveView, so the command is read in the
                 // context of the panel now shown. SaveFlags runs after every button command, whether
                 // or not the command changed anything.
-                HandleCommand(BackupFolder, element.Name, string.Empty);
+                HandleCommand(CurrentView, element.Name, string.Empty);
                 this.SaveFlags();
             }
         }

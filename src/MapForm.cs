@@ -356,10 +356,10 @@ public sealed partial class MapForm : Form
 	private void OnMapMouseWheel(object sender, MouseEventArgs e)
 	{
 		PerpetuumSoft.Instrumentation.Model.Element element = InstrumentWidget.GetElementAt(e.X, e.Y);
-		// Zoom changes only while IsConnected is false, which RestoreViewState loads from the same
-		// INI key SaveViewState writes from CloseMenuItem.Checked, and only when the pointer is
+		// Zoom changes only while PositionLocked is false, which RestoreViewState loads from the same
+		// INI key SaveViewState writes from LockMenuItem.Checked, and only when the pointer is
 		// over none of the four excluded elements; a point over no element is none of them.
-		if (!IsConnected && string.Compare(element?.Name, CallerCheck.az(968695417)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695312)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695339)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695757)) != 0)
+		if (!PositionLocked && string.Compare(element?.Name, CallerCheck.az(968695417)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695312)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695339)) != 0 && string.Compare(element?.Name, CallerCheck.az(968695757)) != 0)
 		{
 			// Each wheel notch reports a Delta of 120, so one notch changes the zoom by 120 / 1000
 			// / 4 = 0.03, the same step as the + and - keys; scrolling down gives a negative delta
@@ -470,7 +470,7 @@ public sealed partial class MapForm : Form
 		this.WriteIniValue(CallerCheck.az(968695681), CallerCheck.az(968695702), screenIndex.ToString(), this.IniPath);
 		this.WriteIniValue(CallerCheck.az(968695681), CallerCheck.az(968695716), offsetX.ToString(), this.IniPath);
 		this.WriteIniValue(CallerCheck.az(968695681), CallerCheck.az(968695724), offsetY.ToString(), this.IniPath);
-		this.WriteIniValue(CallerCheck.az(968695681), CallerCheck.az(968695732), this.CloseMenuItem.Checked.ToString(), this.IniPath);
+		this.WriteIniValue(CallerCheck.az(968695681), CallerCheck.az(968695732), this.LockMenuItem.Checked.ToString(), this.IniPath);
 		// The zoom is written with the current culture's number format, and RestoreViewState
 		// parses it with the current culture too, so the file reads back only under a matching
 		// decimal separator.
@@ -518,13 +518,13 @@ public sealed partial class MapForm : Form
 			base.Location = new Point(left, top);
 			if (this.ReadIniValue(CallerCheck.az(968695681), CallerCheck.az(968695732), this.IniPath) != null)
 			{
-				this.IsConnected = bool.Parse(this.ReadIniValue(CallerCheck.az(968695681), CallerCheck.az(968695732), this.IniPath));
+				this.PositionLocked = bool.Parse(this.ReadIniValue(CallerCheck.az(968695681), CallerCheck.az(968695732), this.IniPath));
 			}
 			else
 			{
-				this.IsConnected = false;
+				this.PositionLocked = false;
 			}
-			this.CloseMenuItem.Checked = this.IsConnected;
+			this.LockMenuItem.Checked = this.PositionLocked;
 			if (this.ReadIniValue(CallerCheck.az(968695621), CallerCheck.az(968695630), this.IniPath) != null)
 			{
 				this.WindowZoom = double.Parse(this.ReadIniValue(CallerCheck.az(968695621), CallerCheck.az(968695630), this.IniPath));

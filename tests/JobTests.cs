@@ -27,7 +27,7 @@ public class JobTests
             TGIS_ViewerWnd viewer = Get<TGIS_ViewerWnd>(map, "MapViewer");
             Assert.NotNull(viewer.Get(Id(968691264)));
             Assert.NotNull(viewer.Get(Id(968696478)));
-            Assert.Equal(Id(968690489), Get<string>(map, "BackupFolder"));
+            Assert.Equal(Id(968690489), Get<string>(map, "CurrentView"));
             Assert.True(Get<Timer>(map, "RefreshTimer").Enabled);
             Assert.True(File.Exists(Get<string>(map, "AppDataFolder")));
         }
@@ -57,7 +57,7 @@ public class JobTests
             Assert.Equal(2, map.GetRowCount());
             Assert.Equal("2", OptionsForm.ReadSetting(Id(968691369), Id(968692094), Get<string>(map, "IniPath")));
             Press(map, 968692837);
-            Assert.True(Get<bool>(map, "HasProjectFile"));
+            Assert.True(Get<bool>(map, "NorthUp"));
             TGIS_LayerVector points = Get<TGIS_LayerVector>(map, "PointsLayer");
             Press(map, 968693052);
             Assert.False(points.Active);
@@ -112,7 +112,7 @@ public class JobTests
             Fly(map, 46.5, 6.9, 0, 0);
             Press(map, 968692781);
             Press(map, 968693135);
-            Assert.Equal("1", Get<string>(map, "SourceUrl"));
+            Assert.Equal("1", Get<string>(map, "OpenRoute"));
             // The edit page's search that feeds these has hidden SQL, so the places go in directly.
             Call(map, "InsertEntry", "1", "APTA", "46.505", "6.905");
             Call(map, "InsertEntry", "1", "NDBA", "46.51", "6.885");
@@ -126,11 +126,11 @@ public class JobTests
             Assert.Equal(2L, Scalar(map, "SELECT COUNT(*) FROM segment WHERE sid = '1'"));
             Press(map, 968692781);
             Press(map, 968693099);
-            Assert.True(Get<bool>(map, "IsClosing"));
+            Assert.True(Get<bool>(map, "RouteActive"));
             Assert.Equal("NDBA", Get<string>(map, "TargetName"));
             Press(map, 968692781);
             Press(map, 968692994);
-            Assert.False(Get<bool>(map, "IsClosing"));
+            Assert.False(Get<bool>(map, "RouteActive"));
             Press(map, 968693236);
             Assert.Equal(0L, Scalar(map, "SELECT COUNT(*) FROM Route"));
         }
@@ -203,7 +203,7 @@ public class JobTests
             };
             closer.Start();
             Get<ContextMenuStrip>(map, "ContextMenu").Items[2].PerformClick();
-            Assert.Equal(Id(968690489), Get<string>(map, "BackupFolder"));
+            Assert.Equal(Id(968690489), Get<string>(map, "CurrentView"));
             Assert.True(Get<TGIS_ViewerWnd>(map, "MapViewer").Visible);
         }
         using (OptionsForm options = new OptionsForm())

@@ -50,15 +50,15 @@ public class RuleTests
             Call(map, "InsertEntry", "1", "A", "0", "0");
             Call(map, "InsertEntry", "1", "B", "0", "1");
             Call(map, "UpdateEntryFile", "1");
-            Set(map, "IsClosing", true);
-            Set(map, "SearchText", "1");
-            Set(map, "NoteText", "1");
+            Set(map, "RouteActive", true);
+            Set(map, "ActiveRoute", "1");
+            Set(map, "ActiveLeg", "1");
             Call(map, "ComputeAndShowPace", "A", "B", 0.0, 0.999, 0.0, 1.0, 100.0);
-            Assert.Equal("2", Get<string>(map, "NoteText"));
+            Assert.Equal("2", Get<string>(map, "ActiveLeg"));
             Assert.Equal("B", Get<string>(map, "TargetName"));
-            Assert.True(Get<bool>(map, "IsClosing"));
+            Assert.True(Get<bool>(map, "RouteActive"));
             Call(map, "ComputeAndShowPace", "A", "B", 0.0, 0.999, 0.0, 1.0, 100.0);
-            Assert.False(Get<bool>(map, "IsClosing"));
+            Assert.False(Get<bool>(map, "RouteActive"));
         }
     }
 
@@ -141,7 +141,7 @@ public class RuleTests
             Assert.Equal("1.00000", Scalar(map, "SELECT TOTAL_DIFF FROM Itineraire WHERE Nom = 'C'"));
             Assert.Equal("0", Scalar(map, "SELECT BEARING FROM Itineraire WHERE Nom = 'B'"));
             Assert.Equal("1.00000", Scalar(map, "SELECT TOTAL_DIFF FROM Itineraire WHERE Nom = 'B'"));
-            Assert.Equal(3, Get<int>(map, "ColumnCount"));
+            Assert.Equal(3, Get<int>(map, "PlaceCount"));
         }
     }
 
@@ -165,7 +165,7 @@ public class RuleTests
             Assert.Equal("2 2", Scalar(map, "SELECT group_concat(Parent_Route, ' ') FROM Itineraire"));
             Assert.Equal("2 2", Scalar(map, "SELECT group_concat(Icon, ' ') FROM Place"));
             Assert.Equal(2L, Scalar(map, "SELECT COUNT(*) FROM segment WHERE sid = '2'"));
-            Assert.Equal(2, Get<int>(map, "SelectedRow"));
+            Assert.Equal(2, Get<int>(map, "RouteCount"));
         }
     }
 
@@ -206,10 +206,10 @@ public class RuleTests
     {
         using (MapForm map = StartMap())
         {
-            Get<ToolStripMenuItem>(map, "CloseMenuItem").Checked = true;
+            Get<ToolStripMenuItem>(map, "LockMenuItem").Checked = true;
             Call(map, "OnMapMouseWheel", map, new MouseEventArgs(MouseButtons.None, 0, 20, 20, 120));
             Assert.Equal(494, map.Width);
-            Get<ToolStripMenuItem>(map, "CloseMenuItem").Checked = false;
+            Get<ToolStripMenuItem>(map, "LockMenuItem").Checked = false;
             Call(map, "OnMapMouseWheel", map, new MouseEventArgs(MouseButtons.None, 0, 60, 60, 120));
             Assert.Equal(509, map.Width);
         }
