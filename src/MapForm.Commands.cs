@@ -403,7 +403,7 @@ public sealed partial class MapForm : Form
                 else
                 {
                     // Any other button or key is treated as typed text for the search.
-                    CycleStatusText(button, key);
+                    CycleKeypadText(button, key);
                 }
             }
             else if (view == CallerCheck.az(968692286))
@@ -437,14 +437,14 @@ public sealed partial class MapForm : Form
                     if (RouteCount > 0)
                     {
                         // The route is deleted by the name in column 0 of the current row.
-                        DeleteEntries(SettingsGrid.Rows[row].Cells[0].Value.ToString());
+                        DeleteRoute(SettingsGrid.Rows[row].Cells[0].Value.ToString());
                     }
                 }
                 else if (IsPressed(button, key, 968693135, 968695224))
                 {
                     // The new route is assumed to be the last row. RouteCount must be at least 1
-                    // after CreateEntry, otherwise index -1 is used.
-                    AddNumberedEntry();
+                    // after AddRoute, otherwise index -1 is used.
+                    AddRoute();
                     SettingsGrid.CurrentCell = SettingsGrid.Rows[RouteCount - 1].Cells[0];
                     OpenRoute = SettingsGrid.Rows[SettingsGrid.CurrentRow.Index].Cells[0].Value.ToString();
                     SetActiveView(CallerCheck.az(968692613));
@@ -519,7 +519,7 @@ public sealed partial class MapForm : Form
                 }
                 if (IsPressed(button, key, 968692781, 968695174))
                 {
-                    SaveSplitTimes(OpenRoute);
+                    SaveRouteLimits(OpenRoute);
                     OpenRoute = string.Empty;
                     SetActiveView(CallerCheck.az(968692286));
                 }
@@ -528,7 +528,7 @@ public sealed partial class MapForm : Form
                     if (PlaceCount > 0)
                     {
                         // A history item is opened using columns 7 and 0 of the current row.
-                        RemoveEntry(HistoryGrid.Rows[row].Cells[7].Value.ToString(), HistoryGrid.Rows[row].Cells[0].Value.ToString());
+                        AddToRoutePlan(HistoryGrid.Rows[row].Cells[7].Value.ToString(), HistoryGrid.Rows[row].Cells[0].Value.ToString());
                     }
                 }
                 else if (IsPressed(button, key, 968693135, 968695224))
@@ -604,9 +604,9 @@ public sealed partial class MapForm : Form
                         {
                             // In edit mode, the route file is written, reloaded and redrawn, in
                             // that order, before returning to the history view.
-                            UpdateEntryFile(OpenRoute);
-                            ReloadEntryPoints(OpenRoute);
-                            DrawEntry(OpenRoute);
+                            WriteRouteLegs(OpenRoute);
+                            LoadRoutePlaces(OpenRoute);
+                            DrawRouteLegs(OpenRoute);
                             SetActiveView(CallerCheck.az(968692613));
                         }
                         else
@@ -682,7 +682,7 @@ public sealed partial class MapForm : Form
                     {
                         if (FilterCount > 0)
                         {
-                            InsertEntry(OpenRoute, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
+                            AppendPoint(OpenRoute, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
                             ExportNameBox.Text = string.Empty;
                             ExportNoteBox.Text = string.Empty;
                             RefreshFilterGrid(ExportPathBox.Text, filterMode);
@@ -694,14 +694,14 @@ public sealed partial class MapForm : Form
                         // even when there was no row to insert.
                         if (FilterCount > 0)
                         {
-                            AdjustEntry(OpenRoute, RouteText, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
+                            InsertPoint(OpenRoute, RouteText, GetFilterPointName(), FilterGrid.CurrentRow.Cells[2].Value.ToString(), FilterGrid.CurrentRow.Cells[3].Value.ToString());
                             ExportNameBox.Text = string.Empty;
                             ExportNoteBox.Text = string.Empty;
                             RefreshFilterGrid(ExportPathBox.Text, filterMode);
                         }
-                        UpdateEntryFile(OpenRoute);
-                        ReloadEntryPoints(OpenRoute);
-                        DrawEntry(OpenRoute);
+                        WriteRouteLegs(OpenRoute);
+                        LoadRoutePlaces(OpenRoute);
+                        DrawRouteLegs(OpenRoute);
                         SetActiveView(CallerCheck.az(968692613));
                     }
                 }
@@ -721,7 +721,7 @@ public sealed partial class MapForm : Form
                 }
                 else
                 {
-                    CycleStatusText(button, key);
+                    CycleKeypadText(button, key);
                 }
             }
             else if (view == CallerCheck.az(968692520))

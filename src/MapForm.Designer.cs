@@ -159,7 +159,7 @@ public sealed partial class MapForm
         ContextMenu = new ContextMenuStrip(Components);
         LockMenuItem = new ToolStripMenuItem("Lock position") { CheckOnClick = true };
         LockMenuItem.CheckedChanged += OnCheckChanged;
-        ContextMenu.Items.Add("Save position", null, HandleRefreshClicked);
+        ContextMenu.Items.Add("Save position", null, HandleSavePositionClicked);
         ContextMenu.Items.Add(LockMenuItem);
         ContextMenu.Items.Add("Options", null, ShowOptions);
         ContextMenu.Items.Add("Exit", null, (sender, e) => Close());

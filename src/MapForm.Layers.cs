@@ -146,8 +146,8 @@ if(GridLayer2 !=null){
 GridLayer2=null;
 }
 this.RemoveLayers(LayerNames);
-RemoveListItem(UserLayerName);
-RemoveListItem(LoadedUserLayerName);
+RemoveUserLayer(UserLayerName);
+RemoveUserLayer(LoadedUserLayerName);
 RefreshViewer();}
 // LayersOn follows the requested state in both branches.
 LayersOn=active;}
@@ -206,7 +206,7 @@ foreach(object name in names){
 // Errors are swallowed because LayerNames can hold names that were never added to the viewer.
 try{((TGIS_Viewer)MapViewer).Delete(name.ToString());}
 catch {}}}
-private void RemoveListItem(string name) {
+private void RemoveUserLayer(string name) {
 if(name != CallerCheck.az(968691580)){
 // This deletes whatever entry is at position 1 of the viewer's item list, not one looked up by
 // name. Any failure, such as too few items, is ignored.

@@ -71,7 +71,7 @@ public sealed partial class MapForm
     /// <summary>
     /// The route list: RouteCount counts its rows.
     /// </summary>
-    private void LoadLayerOptions()
+    private void LoadRouteList()
     {
         SettingsGrid.Rows.Clear();
         using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + AppDataFolder + ";Version=3;"))
@@ -98,7 +98,7 @@ public sealed partial class MapForm
     /// The places of a route in order, with their leg values from the route plan; PlaceCount
     /// counts the rows.
     /// </summary>
-    private void ReloadEntryPoints(string route)
+    private void LoadRoutePlaces(string route)
     {
         HistoryGrid.Rows.Clear();
         using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + AppDataFolder + ";Version=3;"))
@@ -133,7 +133,7 @@ public sealed partial class MapForm
     /// <summary>
     /// Writes a route's places as its legs: leg 1 is the first place, and so on.
     /// </summary>
-    private void UpdateEntryFile(string route)
+    private void WriteRouteLegs(string route)
     {
         using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + AppDataFolder + ";Version=3;"))
         {
@@ -153,7 +153,7 @@ public sealed partial class MapForm
         }
     }
 
-    private void DrawEntry(string route)
+    private void DrawRouteLegs(string route)
     {
         LoadSegments(route, false);
     }
@@ -181,7 +181,7 @@ public sealed partial class MapForm
                 {
                     double pointLatitude = Convert.ToDouble(reader["lat"]);
                     double pointLongitude = Convert.ToDouble(reader["lng"]);
-                    double distance = Math.Round(ComputeScaledValue(HomeLatitude, HomeLongitude, pointLatitude, pointLongitude, DistanceUnit), 1);
+                    double distance = Math.Round(ComputeDistance(HomeLatitude, HomeLongitude, pointLatitude, pointLongitude, DistanceUnit), 1);
                     rows.Add(airports
                         ? new object[] { reader["n"].ToString(), reader["pid"].ToString(), distance, pointLatitude, pointLongitude }
                         : new object[] { reader["n"].ToString(), reader["pid"].ToString(), reader["f"].ToString(), distance, pointLatitude, pointLongitude });

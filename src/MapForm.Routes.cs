@@ -17,7 +17,7 @@ public sealed partial class MapForm
     /// <summary>
     /// Adds a place at the end of its icon's order. DataID is stored as its name.
     /// </summary>
-    private void InsertEntry(string ObjName, string DataID, string LatGPS, string LongGPS)
+    private void AppendPoint(string ObjName, string DataID, string LatGPS, string LongGPS)
     {
         SQLiteCommand oConnInt;
         SQLiteConnection m_dbConnection;
@@ -76,7 +76,7 @@ public sealed partial class MapForm
     /// <summary>
     /// Adds a place whose order sits just before DataID's order. PlaceName is stored as its name.
     /// </summary>
-    private void AdjustEntry(string ObjName, string DataID, string PlaceName, string LatGPS, string LongGPS)
+    private void InsertPoint(string ObjName, string DataID, string PlaceName, string LatGPS, string LongGPS)
     {
         SQLiteConnection m_dbConnection = new SQLiteConnection("Data Source=" + AppDataFolder + ";Version=3;");
         try
@@ -109,7 +109,7 @@ public sealed partial class MapForm
         }
     }
 
-    private void DeleteEntries(string DataID)
+    private void DeleteRoute(string DataID)
     {
         SQLiteConnection m_dbConnection = new SQLiteConnection("Data Source=" + AppDataFolder + ";Version=3;");
         try
@@ -139,11 +139,11 @@ public sealed partial class MapForm
         }
         // Renumbering and the count refresh run after the connection is disposed, because each
         // opens its own connection.
-        RenumberEntries();
-        LoadLayerOptions();
+        RenumberRoutes();
+        LoadRouteList();
     }
 
-    private void AddNumberedEntry()
+    private void AddRoute()
     {
         SQLiteCommand oConnInt;
         SQLiteConnection m_dbConnection;
@@ -185,14 +185,14 @@ public sealed partial class MapForm
         {
             m_dbConnection.Dispose();
         }
-        LoadLayerOptions();
+        LoadRouteList();
     }
 
     /// <summary>
     /// Adds a waypoint to a route plan, then rebuilds the route's times, distances, bearings and
     /// longitude totals.
     /// </summary>
-    private void RemoveEntry(string DataID, string RoutePlanName)
+    private void AddToRoutePlan(string DataID, string RoutePlanName)
     {
         SQLiteConnection m_dbConnection = new SQLiteConnection("Data Source=" + AppDataFolder + ";Version=3;");
         try
@@ -211,13 +211,13 @@ public sealed partial class MapForm
         }
         // The new plan row is committed and its connection closed before the leg values are
         // rebuilt. Each rebuild opens its own connection and reads the route as stored.
-        WriteCumulativeTimes(DataID);
-        WriteComputedSpeeds(DataID);
+        WriteWaypointPositions(DataID);
+        WriteLegDistancesAndBearings(DataID);
         WriteRunningTotals(DataID);
-        ReloadEntryPoints(DataID);
+        LoadRoutePlaces(DataID);
     }
 
-    private void RenumberEntries()
+    private void RenumberRoutes()
     {
         SQLiteCommand oConnInt;
         SQLiteDataReader oReadInt;
@@ -272,7 +272,7 @@ public sealed partial class MapForm
     /// <summary>
     /// Rewrites each waypoint's position number in WayPoint_Real for one route.
     /// </summary>
-    private void WriteCumulativeTimes(string DataID)
+    private void WriteWaypointPositions(string DataID)
     {
         int i = 0;
         SQLiteConnection m_dbConnection = new SQLiteConnection("Data Source=" + AppDataFolder + ";Version=3;");
@@ -391,7 +391,7 @@ public sealed partial class MapForm
         }
     }
 
-    private void SaveSplitTimes(string DataID)
+    private void SaveRouteLimits(string DataID)
     {
         SQLiteCommand oConnInt;
         SQLiteConnection m_dbConnection;
@@ -439,7 +439,7 @@ public sealed partial class MapForm
         }
     }
 
-    private void WriteComputedSpeeds(string DataID)
+    private void WriteLegDistancesAndBearings(string DataID)
     {
         SQLiteCommand oConnInt;
         SQLiteDataReader oReadInt;
@@ -478,7 +478,7 @@ public sealed partial class MapForm
                                 _var2LatValue = Convert.ToDouble(oReadInt["Lat_Loc"].ToString());
                                 _var2LongValue = Convert.ToDouble(oReadInt["Long_Loc"].ToString());
 
-                                DISTANCE_RESULT = Convert.ToDecimal(Math.Round(ComputeScaledValue(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, DistanceUnit), 1));
+                                DISTANCE_RESULT = Convert.ToDecimal(Math.Round(ComputeDistance(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, DistanceUnit), 1));
                                 // Math.Round on a decimal rounds half to even, so 44.5 degrees is
                                 // stored as 44 and 45.5 as 46.
                                 BEARING_RESULT = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue)));
@@ -562,7 +562,7 @@ public sealed partial class MapForm
 
     private void ComputeAndShowPace(string lblPlace, string lblMyPlace, double _var1LatValue, double _var1LongValue, double _var2LatValue, double _var2LongValue, double SPEED_VALUE)
     {
-        decimal iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, DistanceUnit), 1));
+        decimal iMetricResult = Convert.ToDecimal(Math.Round(ComputeDistance(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, DistanceUnit), 1));
         decimal StandardResult = 0;
         decimal TotalRoute_Dist = 0;
         bool ExecuteStandard = false;
@@ -590,7 +590,7 @@ public sealed partial class MapForm
                         LegStartName = lblMyPlace;
                         // After advancing, the distance is measured from the point just reached
                         // (_var2) to the new target, not from the current position.
-                        iMetricResult = Convert.ToDecimal(Math.Round(ComputeScaledValue(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude, DistanceUnit), 1));
+                        iMetricResult = Convert.ToDecimal(Math.Round(ComputeDistance(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude, DistanceUnit), 1));
 
                         if (DistanceUnit == RadianApplication.Distance.Nauticalmile)
                         {
@@ -696,7 +696,7 @@ public sealed partial class MapForm
         MulticastForm.SendDatagram("EN" + resultparse.ToString());
     }
 
-    private void CycleStatusText(string S45, string S135)
+    private void CycleKeypadText(string S45, string S135)
     {
         // Each group has a base mode and a cycle. If the value is empty or the last group was a
         // different one, the display resets to that group's base and StatusText records the group.
@@ -1169,7 +1169,7 @@ public sealed partial class MapForm
 
     public void SelectModeOne(int S_TP)
     {
-        // C34, C56, C78 and D11 are among the S135 codes that CycleStatusText matches.
+        // C34, C56, C78 and D11 are among the S135 codes that CycleKeypadText matches.
         HandleCommand(CurrentView, string.Empty, C34);
     }
 

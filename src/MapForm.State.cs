@@ -30,7 +30,7 @@ public sealed partial class MapForm
     private const string Min = " min";
     private const string MoreDest = "Next ";
 
-    // Keypad codes and texts of CycleStatusText.
+    // Keypad codes and texts of CycleKeypadText.
     private const string A09 = "A09", A33 = "A33", A34 = "A34", A45 = "A45", A56 = "A56", A78 = "A78";
     private const string B11 = "B11", B45 = "B45", B57 = "B57", B79 = "B79";
     private const string C09 = "C09", C33 = "C33", C34 = "C34", C45 = "C45", C56 = "C56", C78 = "C78";

@@ -203,7 +203,7 @@ public sealed partial class MapForm : System.Windows.Forms.Form
         }
     }
 
-    private void HandleRefreshClicked(object sender, EventArgs e)
+    private void HandleSavePositionClicked(object sender, EventArgs e)
     {
         SaveViewState();
     }

@@ -467,7 +467,7 @@ public sealed partial class MapForm : Form
             bool activeRouteMatches = RouteActive && ActiveRoute == CallerCheck.az(968689857);
             ActionLabel.Text = activeRouteMatches ? string.Empty : CallerCheck.az(968692713);
             DescriptionLabel.Text = activeRouteMatches ? string.Empty : CallerCheck.az(968692723);
-            LoadLayerOptions();
+            LoadRouteList();
         }
         else if (view == actionView)
         {
@@ -478,7 +478,7 @@ public sealed partial class MapForm : Form
             ActionLabel.Text = CallerCheck.az(968692624);
             CaptionLabel.Text = CallerCheck.az(968692634);
             DescriptionLabel.Text = CallerCheck.az(968692723);
-            ReloadEntryPoints(OpenRoute);
+            LoadRoutePlaces(OpenRoute);
         }
         else if (view == editView)
         {

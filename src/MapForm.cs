@@ -377,7 +377,7 @@ public sealed partial class MapForm : Form
 		}
 	}
 
-	private double ComputeScaledValue(double lat1, double lon1, double lat2, double lon2, string unit)
+	private double ComputeDistance(double lat1, double lon1, double lat2, double lon2, string unit)
 	{
 		double distance = 0.0;
 		// GeometryMath.HaversineDistance returns kilometres; for the matching unit name it is

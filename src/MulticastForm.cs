@@ -250,7 +250,7 @@ public sealed class MulticastForm : Form {
 		else if(CommandLineArgs.Length > 10) {
 			homeFolder = CommandLineArgs[9];
 			DataFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + ("\\" + CommandLineArgs[2] + "\\" + homeFolder + "\\mfdGPS.ini");
-			int ifi = Bind(IPAddress.Parse(CommandLineArgs[3].Trim()));
+			int ifi = FindInterfaceIndex(IPAddress.Parse(CommandLineArgs[3].Trim()));
 			
 			_clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			_clientSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
@@ -268,7 +268,7 @@ public sealed class MulticastForm : Form {
 		} else if (CommandLineArgs.Length == 5) {
 			homeFolder = "HOME";
 			DataFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\mfdGPS.ini";
-			int ifi = Bind(IPAddress.Parse(CommandLineArgs[4].Trim()));
+			int ifi = FindInterfaceIndex(IPAddress.Parse(CommandLineArgs[4].Trim()));
 			
 			_clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			_clientSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
@@ -328,7 +328,7 @@ public sealed class MulticastForm : Form {
 	}
 	#endregion
 	
-	private static int Bind(IPAddress localIP) {
+	private static int FindInterfaceIndex(IPAddress localIP) {
 		int interfaceIndex = -1;
 
 		foreach (var ad in NetworkInterface.GetAllNetworkInterfaces()) {
@@ -380,7 +380,7 @@ public sealed class MulticastForm : Form {
 	}
 	
 	void configSaveClose_OnClick(object sender, EventArgs e) {
-		var ifi = Bind(IPAddress.Parse(localAddress_TextBox.Text));
+		var ifi = FindInterfaceIndex(IPAddress.Parse(localAddress_TextBox.Text));
 		
 		_clientSocket?.Close();
 		_clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);

@@ -114,9 +114,9 @@ public class JobTests
             Press(map, 968693135);
             Assert.Equal("1", Get<string>(map, "OpenRoute"));
             // The edit page's search that feeds these has hidden SQL, so the places go in directly.
-            Call(map, "InsertEntry", "1", "APTA", "46.505", "6.905");
-            Call(map, "InsertEntry", "1", "NDBA", "46.51", "6.885");
-            Call(map, "ReloadEntryPoints", "1");
+            Call(map, "AppendPoint", "1", "APTA", "46.505", "6.905");
+            Call(map, "AppendPoint", "1", "NDBA", "46.51", "6.885");
+            Call(map, "LoadRoutePlaces", "1");
             Press(map, 968693236);
             Press(map, 968693322);
             Press(map, 968693236);
@@ -161,7 +161,7 @@ public class JobTests
             map.Location = new Point(120, 80);
             Call(map, "OnKeyZoom", map, new KeyEventArgs(Keys.Add));
             Assert.Equal(509, map.Width);
-            Call(map, "HandleRefreshClicked", map, EventArgs.Empty);
+            Call(map, "HandleSavePositionClicked", map, EventArgs.Empty);
             map.Close();
         }
         using (MapForm map = new MapForm())

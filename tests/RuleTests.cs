@@ -21,8 +21,8 @@ public class RuleTests
     {
         using (MapForm map = StartMap())
         {
-            double nm = (double)Call(map, "ComputeScaledValue", 0.0, 0.0, 0.0, 1.0, Id(968690557));
-            double km = (double)Call(map, "ComputeScaledValue", 0.0, 0.0, 0.0, 1.0, Id(968690433));
+            double nm = (double)Call(map, "ComputeDistance", 0.0, 0.0, 0.0, 1.0, Id(968690557));
+            double km = (double)Call(map, "ComputeDistance", 0.0, 0.0, 0.0, 1.0, Id(968690433));
             Assert.Equal(111.2, km, 1);
             Assert.Equal(km * 0.539957, nm, 6);
         }
@@ -47,9 +47,9 @@ public class RuleTests
     {
         using (MapForm map = StartMap())
         {
-            Call(map, "InsertEntry", "1", "A", "0", "0");
-            Call(map, "InsertEntry", "1", "B", "0", "1");
-            Call(map, "UpdateEntryFile", "1");
+            Call(map, "AppendPoint", "1", "A", "0", "0");
+            Call(map, "AppendPoint", "1", "B", "0", "1");
+            Call(map, "WriteRouteLegs", "1");
             Set(map, "RouteActive", true);
             Set(map, "ActiveRoute", "1");
             Set(map, "ActiveLeg", "1");
@@ -95,13 +95,13 @@ public class RuleTests
             var seen = new List<string>();
             for (int i = 0; i < 5; i++)
             {
-                Call(map, "CycleStatusText", string.Empty, "C34");
+                Call(map, "CycleKeypadText", string.Empty, "C34");
                 seen.Add(Get<string>(map, "DisplayText"));
             }
             Assert.Equal(new[] { "R34", "RougeEF", "BlancEF", "OrangeEF", "R34" }, seen);
-            Call(map, "CycleStatusText", "B45", string.Empty);
+            Call(map, "CycleKeypadText", "B45", string.Empty);
             Assert.Equal("F45", Get<string>(map, "DisplayText"));
-            Call(map, "CycleStatusText", string.Empty, "D45");
+            Call(map, "CycleKeypadText", string.Empty, "D45");
             Assert.Equal("Cyan", Get<string>(map, "DisplayText"));
         }
     }
@@ -111,12 +111,12 @@ public class RuleTests
     {
         using (MapForm map = StartMap())
         {
-            Call(map, "AddNumberedEntry");
-            Call(map, "AddNumberedEntry");
+            Call(map, "AddRoute");
+            Call(map, "AddRoute");
             Assert.Equal(2L, Scalar(map, "SELECT MAX(Name) FROM Route"));
-            Call(map, "InsertEntry", "1", "A", "46,5", "6.9");
-            Call(map, "InsertEntry", "1", "B", "46.6", "7.0");
-            Call(map, "AdjustEntry", "1", "2", "C", "46.55", "6.95");
+            Call(map, "AppendPoint", "1", "A", "46,5", "6.9");
+            Call(map, "AppendPoint", "1", "B", "46.6", "7.0");
+            Call(map, "InsertPoint", "1", "2", "C", "46.55", "6.95");
             Assert.Equal("A C B", Scalar(map, "SELECT group_concat(Name, ' ') FROM (SELECT Name FROM Place ORDER BY Order_Num)"));
             Assert.Equal(46.5, Scalar(map, "SELECT Lat_Loc FROM Place WHERE Name = 'A'"));
         }
@@ -129,12 +129,12 @@ public class RuleTests
         {
             // Planned in another order than their names, so that each leg is taken from the one
             // before it in the plan.
-            Call(map, "InsertEntry", "1", "A", "0", "0");
-            Call(map, "InsertEntry", "1", "C", "0", "1");
-            Call(map, "InsertEntry", "1", "B", "1", "1");
+            Call(map, "AppendPoint", "1", "A", "0", "0");
+            Call(map, "AppendPoint", "1", "C", "0", "1");
+            Call(map, "AppendPoint", "1", "B", "1", "1");
             foreach (string place in new[] { "A", "C", "B" })
             {
-                Call(map, "RemoveEntry", "1", place);
+                Call(map, "AddToRoutePlan", "1", place);
             }
             Assert.Equal(string.Empty, Scalar(map, "SELECT DISTANCE FROM Itineraire WHERE Nom = 'A'"));
             Assert.Equal("60.10000", Scalar(map, "SELECT DISTANCE FROM Itineraire WHERE Nom = 'C'"));
@@ -152,15 +152,15 @@ public class RuleTests
         {
             for (int i = 0; i < 3; i++)
             {
-                Call(map, "AddNumberedEntry");
+                Call(map, "AddRoute");
             }
-            Call(map, "InsertEntry", "2", "Y", "0", "0");
-            Call(map, "InsertEntry", "3", "A", "0", "0");
-            Call(map, "InsertEntry", "3", "B", "0", "1");
-            Call(map, "RemoveEntry", "3", "A");
-            Call(map, "RemoveEntry", "3", "B");
-            Call(map, "UpdateEntryFile", "3");
-            Call(map, "DeleteEntries", "2");
+            Call(map, "AppendPoint", "2", "Y", "0", "0");
+            Call(map, "AppendPoint", "3", "A", "0", "0");
+            Call(map, "AppendPoint", "3", "B", "0", "1");
+            Call(map, "AddToRoutePlan", "3", "A");
+            Call(map, "AddToRoutePlan", "3", "B");
+            Call(map, "WriteRouteLegs", "3");
+            Call(map, "DeleteRoute", "2");
             Assert.Equal("1 2", Scalar(map, "SELECT group_concat(Name, ' ') FROM (SELECT Name FROM Route ORDER BY Name)"));
             Assert.Equal("2 2", Scalar(map, "SELECT group_concat(Parent_Route, ' ') FROM Itineraire"));
             Assert.Equal("2 2", Scalar(map, "SELECT group_concat(Icon, ' ') FROM Place"));
