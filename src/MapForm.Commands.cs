@@ -5,16 +5,16 @@ using PerpetuumSoft.Framework.Drawing;
 using TatukGIS.NDK;
 
 /// <summary>
-/// Žemėlapio lango komandų apdorojimas.
+/// Command handling of the map window.
 /// </summary>
 public sealed partial class MapForm : Form
 {
     /// <summary>
-    /// Apdoroja mygtuko ar klavišo komandą pagal šiuo metu rodomą langą.
+    /// Handles a button or key command according to the view now shown.
     /// </summary>
-    /// <param name="view">Rodomas langas.</param>
-    /// <param name="button">Paspaustas mygtukas.</param>
-    /// <param name="key">Paspaustas klavišas.</param>
+    /// <param name="view">The view shown.</param>
+    /// <param name="button">The button pressed.</param>
+    /// <param name="key">The key pressed.</param>
     private void HandleCommand(string view, string button, string key)
     {
         // Commands can arrive from a non-UI thread. Invoke re-enters this method on the form's
@@ -875,7 +875,7 @@ public sealed partial class MapForm : Form
     }
 
     /// <summary>
-    /// Ar paspaustas nurodytas mygtukas arba klavišas.
+    /// Whether the given button or key was pressed.
     /// </summary>
     private static bool IsPressed(string button, string key, int buttonId, int keyId)
     {
@@ -885,7 +885,7 @@ public sealed partial class MapForm : Form
     }
 
     /// <summary>
-    /// Nustato kelionės tikslą ir grąžina žemėlapio langą.
+    /// Sets the travel target and returns to the map view.
     /// </summary>
     private void NavigateTo(double latitude, double longitude, string name)
     {
@@ -905,7 +905,7 @@ public sealed partial class MapForm : Form
     }
 
     /// <summary>
-    /// Atnaujina maršruto sąrašo užrašus pagal pasirinktą eilutę.
+    /// Updates the route list's captions for the chosen row.
     /// </summary>
     private void UpdateRouteLabels(int row)
     {
@@ -917,7 +917,7 @@ public sealed partial class MapForm : Form
     }
 
     /// <summary>
-    /// Pasirinkto taško pavadinimas filtro lentelėje.
+    /// The name of the point chosen in the filter grid.
     /// </summary>
     private string GetFilterPointName()
     {

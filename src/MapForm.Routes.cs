@@ -520,7 +520,7 @@ public sealed partial class MapForm
         }
     }
 
-    private void ShowResultLabels(string lblPlace, string lblMyPlace, decimal iMetricResult, decimal x, decimal StandardResult)
+    private void ShowResultLabels(string lblPlace, string lblMyPlace, decimal iMetricResult, decimal bearing, decimal StandardResult)
     {
         SettingsMinBox.Text = lblMyPlace;
         if (DistanceUnit == RadianApplication.Distance.Nauticalmile)
@@ -529,16 +529,16 @@ public sealed partial class MapForm
         }
         else if (DistanceUnit == RadianApplication.Distance.Kilometers)
         {
-            SettingsValueBox.Text = iMetricResult.ToString("0.00") + Kilometrs;
+            SettingsValueBox.Text = iMetricResult.ToString("0.00") + Kilometres;
         }
         // 999 is the value that shows NA in place of a bearing.
-        if (x == 999)
+        if (bearing == 999)
         {
             SettingsUnitBox.Text = NA;
         }
         else
         {
-            SettingsUnitBox.Text = Brg + x.ToString("#0.0");
+            SettingsUnitBox.Text = Brg + bearing.ToString("#0.0");
         }
         // Zero minutes is shown as Now and skips the time formatting below.
         if (StandardResult == 0)
@@ -564,7 +564,7 @@ public sealed partial class MapForm
     {
         decimal iMetricResult = Convert.ToDecimal(Math.Round(ComputeDistance(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue, DistanceUnit), 1));
         decimal StandardResult = 0;
-        decimal TotalRoute_Dist = 0;
+        decimal BEARING_RESULT = 0;
         bool ExecuteStandard = false;
 
         double SpeedMetric;
@@ -604,12 +604,12 @@ public sealed partial class MapForm
                             SpeedMetric = SPEED_VALUE * 1.852;
                             StandardResult = Math.Round(Convert.ToDecimal(Convert.ToDouble(iMetricResult) / SpeedMetric) * 60, 1);
                         }
-                        TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude)));
-                        ShowResultLabels(LegStartName, TargetName, iMetricResult, TotalRoute_Dist, StandardResult);
+                        BEARING_RESULT = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(LegStartLatitude, LegStartLongitude, TargetLatitude, TargetLongitude)));
+                        ShowResultLabels(LegStartName, TargetName, iMetricResult, BEARING_RESULT, StandardResult);
 
                         if (SendingBearing)
                         {
-                            ShowMessage(TotalRoute_Dist);
+                            ShowMessage(BEARING_RESULT);
                         }
                     }
                     else
@@ -680,20 +680,20 @@ public sealed partial class MapForm
             {
                 StandardResult = 0.00m;
             }
-            TotalRoute_Dist = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue)));
-            ShowResultLabels(lblPlace, lblMyPlace, iMetricResult, TotalRoute_Dist, StandardResult);
+            BEARING_RESULT = Math.Round(Convert.ToDecimal(GeometryMath.InitialBearing(_var1LatValue, _var1LongValue, _var2LatValue, _var2LongValue)));
+            ShowResultLabels(lblPlace, lblMyPlace, iMetricResult, BEARING_RESULT, StandardResult);
 
             if (SendingBearing)
             {
-                ShowMessage(TotalRoute_Dist);
+                ShowMessage(BEARING_RESULT);
             }
         }
     }
 
-    private void ShowMessage(decimal resultparse)
+    private void ShowMessage(decimal bearing)
     {
         // The value is sent with an "EN" prefix. For example, a bearing of 45 is sent as "EN45".
-        MulticastForm.SendDatagram("EN" + resultparse.ToString());
+        MulticastForm.SendDatagram("EN" + bearing.ToString());
     }
 
     private void CycleKeypadText(string S45, string S135)

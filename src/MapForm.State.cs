@@ -21,7 +21,7 @@ public sealed partial class MapForm
     private static readonly CultureInfo InvariantCulture = CultureInfo.InvariantCulture;
     private static readonly CultureInfo CurrentCulture = CultureInfo.CurrentCulture;
 
-    private const string Kilometrs = " km";
+    private const string Kilometres = " km";
     private const string Nautics = " nm";
     private const string NA = "NA";
     private const string Brg = "BRG ";

@@ -133,8 +133,8 @@ public sealed partial class MapForm : System.Windows.Forms.Form
     {
         if (MapViewer.InvokeRequired)
         {
-            ShowViewerHandler vidiomapa = new ShowViewerHandler(ShowViewer);
-            this.Invoke(vidiomapa);
+            ShowViewerHandler show = new ShowViewerHandler(ShowViewer);
+            this.Invoke(show);
         }
         else
         {
@@ -145,8 +145,8 @@ public sealed partial class MapForm : System.Windows.Forms.Form
     {
         if (MapViewer.InvokeRequired)
         {
-            HideViewerHandler sokrijmapa = new HideViewerHandler(HideViewer);
-            this.Invoke(sokrijmapa);
+            HideViewerHandler hide = new HideViewerHandler(HideViewer);
+            this.Invoke(hide);
         }
         else
         {
@@ -163,8 +163,8 @@ public sealed partial class MapForm : System.Windows.Forms.Form
         TGIS_Point p2 = new TGIS_Point();
         if (MapViewer.InvokeRequired)
         {
-            ConvertPointHandler doGisCoordinateSystem = new ConvertPointHandler(ConvertToViewerPoint);
-            p2 = (TGIS_Point)this.Invoke(doGisCoordinateSystem, new object[] { x, y });
+            ConvertPointHandler convert = new ConvertPointHandler(ConvertToViewerPoint);
+            p2 = (TGIS_Point)this.Invoke(convert, new object[] { x, y });
         }
         else
         {
