@@ -97,22 +97,16 @@ public sealed class OptionsForm : Form
 	public static string ReadSetting(string section, string key, string path)
 	{
 		// Buffer size in characters, including the terminating null.
-		int num = 256;
-		StringBuilder stringBuilder = new StringBuilder(num);
+		int capacity = 256;
+		StringBuilder value = new StringBuilder(capacity);
 		// GetPrivateProfileString returns the number of characters copied, so a key present with
 		// an empty value also returns 0 and is reported as null, the same as a missing key. Values
 		// longer than 255 characters come back cut short.
-		bool flag = OptionsForm.GetPrivateProfileString(section, key, string.Empty, stringBuilder, num, path) != 0;
-		string result;
-		if (flag)
+		if (OptionsForm.GetPrivateProfileString(section, key, string.Empty, value, capacity, path) != 0)
 		{
-			result = stringBuilder.ToString();
+			return value.ToString();
 		}
-		else
-		{
-			result = null;
-		}
-		return result;
+		return null;
 	}
 
 	/// <summary>
@@ -189,70 +183,57 @@ public sealed class OptionsForm : Form
 		// Each key is read twice, once to test for presence and once to parse. A missing key or
 		// section keeps the designer default, but a present value that does not parse throws from
 		// int.Parse or bool.Parse and stops the remaining loads.
-		bool flag = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689783), this.ConfigPath) != null;
-		if (flag)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689783), this.ConfigPath) != null)
 		{
 			this.ApplyColor(this.firstColorLink, OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689783), this.ConfigPath));
 		}
-		bool flag2 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689671), this.ConfigPath) != null;
-		if (flag2)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689671), this.ConfigPath) != null)
 		{
 			this.ApplyColor(this.secondColorLink, OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689671), this.ConfigPath));
 		}
-		bool flag3 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689738), this.ConfigPath) != null;
-		if (flag3)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689738), this.ConfigPath) != null)
 		{
 			// Assigning a value outside the control's range throws; sizeUpDown accepts 1 to 24, so
 			// an edited file holding 0 or 30 fails here.
 			this.sizeUpDown.Value = int.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689738), this.ConfigPath));
 		}
-		bool flag4 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689754), this.ConfigPath) != null;
-		if (flag4)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689754), this.ConfigPath) != null)
 		{
 			this.percentUpDown.Value = int.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689754), this.ConfigPath));
 		}
-		bool flag5 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689687), this.ConfigPath) != null;
-		if (flag5)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689687), this.ConfigPath) != null)
 		{
 			this.checkBox1.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689687), this.ConfigPath));
 		}
-		bool flag6 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689690), this.ConfigPath) != null;
-		if (flag6)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689690), this.ConfigPath) != null)
 		{
 			this.checkBox2.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689690), this.ConfigPath));
 		}
-		bool flag7 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689705), this.ConfigPath) != null;
-		if (flag7)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689705), this.ConfigPath) != null)
 		{
 			this.checkBox3.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689705), this.ConfigPath));
 		}
-		bool flag8 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689724), this.ConfigPath) != null;
-		if (flag8)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689724), this.ConfigPath) != null)
 		{
 			this.checkBox4.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968689724), this.ConfigPath));
 		}
-		bool flag9 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690115), this.ConfigPath) != null;
-		if (flag9)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690115), this.ConfigPath) != null)
 		{
 			this.checkBox5.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690115), this.ConfigPath));
 		}
-		bool flag10 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690134), this.ConfigPath) != null;
-		if (flag10)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690134), this.ConfigPath) != null)
 		{
 			this.checkBox6.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690134), this.ConfigPath));
 		}
-		bool flag11 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690149), this.ConfigPath) != null;
-		if (flag11)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690149), this.ConfigPath) != null)
 		{
 			this.checkBox7.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690149), this.ConfigPath));
 		}
-		bool flag12 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690152), this.ConfigPath) != null;
-		if (flag12)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690152), this.ConfigPath) != null)
 		{
 			this.lowerOptionCheckBox.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690152), this.ConfigPath));
 		}
-		bool flag13 = OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690175), this.ConfigPath) != null;
-		if (flag13)
+		if (OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690175), this.ConfigPath) != null)
 		{
 			this.upperOptionCheckBox.Checked = bool.Parse(OptionsForm.ReadSetting(CallerCheck.az(968689734) + this.profileName, CallerCheck.az(968690175), this.ConfigPath));
 		}
@@ -283,8 +264,7 @@ public sealed class OptionsForm : Form
 		this.colorDialog.AnyColor = true;
 		this.colorDialog.SolidColorOnly = false;
 		// On Cancel the link keeps its colour, and nothing is written until OK on the form.
-		bool flag = this.colorDialog.ShowDialog() == DialogResult.OK;
-		if (flag)
+		if (this.colorDialog.ShowDialog() == DialogResult.OK)
 		{
 			Color color = this.colorDialog.Color;
 			((LinkLabel)sender).Text = string.Format(CallerCheck.az(968690061), color.Name);
@@ -303,8 +283,7 @@ public sealed class OptionsForm : Form
 
 	protected override void Dispose(bool disposing)
 	{
-		bool flag = disposing && this.components != null;
-		if (flag)
+		if (disposing && this.components != null)
 		{
 			this.components.Dispose();
 		}
