@@ -949,13 +949,13 @@ public sealed partial class MapForm
             }
         }
 
-        // Only these folder values choose a target box. For any other value, DisplayText is
+        // Only these views choose a target box. For any other view, DisplayText is
         // updated but not shown.
-        if (CurrentView == H135)
+        if (CurrentView == ZoomView)
         {
             ExportFormatBox.Text = DisplayText;
         }
-        else if (CurrentView == H45 || CurrentView == H225)
+        else if (CurrentView == EditView || CurrentView == NewEntryView)
         {
             ExportNoteBox.Text = DisplayText;
         }

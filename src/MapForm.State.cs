@@ -42,9 +42,9 @@ public sealed partial class MapForm
     private const string MRouge = "MRouge", MBlanc = "MBlanc", MOrange = "MOrange", MGris = "MGris", MNoir = "MNoir", MJaune = "MJaune";
     private const string Imarie = "Imarie", BleuIsa = "BleuIsa", OrangeG = "OrangeG", Arouge = "Arouge", Ablanc = "Ablanc";
 
-    private static readonly string H135 = CallerCheck.az(968692356);
-    private static readonly string H45 = CallerCheck.az(968692652);
-    private static readonly string H225 = CallerCheck.az(968692980);
+    private static readonly string ZoomView = CallerCheck.az(968692356);
+    private static readonly string EditView = CallerCheck.az(968692652);
+    private static readonly string NewEntryView = CallerCheck.az(968692980);
 
     private readonly string IniPath;
     private readonly string AppDataFolder;
